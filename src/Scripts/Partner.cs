@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Partner : Monster
+{
+    public Partner(PetRequest born)
+        : base(born)
+    {
+    }
+}
