@@ -266,7 +266,7 @@ public class ActorBehaviour : MonoBehaviour {
         transform.rotation = Quaternion.LookRotation(direction);
     }
 
-    private void OnCollisionEnter(Collision clo) {
+    private void OnCollisionEnter(UnityEngine.Collision clo) {
         Debuger.Log(clo.gameObject.name);
     }
 

@@ -12,6 +12,7 @@ public class EventState : MonoBehaviour {
     public string strNextPartition;
     public string strNext;
 	public float fTriggerRadius;
+	public static class EEState { public const byte Normal = 0, Opendoor = 1; }
 	
     protected void GetAnimationClip()
     {

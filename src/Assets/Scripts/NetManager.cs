@@ -15,6 +15,7 @@ public class NetManager
         ELogin,
         EExit,
         EPay,
+        QUIT = EExit, Pay = EPay, LOGIN = ERegister, ENTER_GAME = ELogin,
     }
 
     public string EXCHANGE_URL = "use_sncode/";

@@ -13,6 +13,7 @@ public class PackageManager
 	public static Props[] allPackageProps = new Props[Config.PACKAGE_SIZE];	//保存所有物品的数组
 
     public static int[] iEnumAttr = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
+    public enum DataGrid { EQUIP_HP = 2, EQUIP_HPREC, EQUIP_ATTACK, EQUIP_DEFENCE, EQUIP_CRIT = 8, EQUIP_DMG_MAX_RANGE = 10, EQUIP_CRIT_MAX_RANGE = 12 }
 
     public static string[] strEnumQuality = { "白色", "绿色", "蓝色", "橙色" };  //物品品质
 
@@ -24,7 +25,7 @@ public class PackageManager
 
 	private static Dictionary<int, int> link = new Dictionary<int, int>();	//为了快速查询物品
 	
-    public int GetPropsNumByID(int propsId,int type)
+    public int GetPropsNumByID(int propsId,int type=0)
     {
         int num = 0;
         for (int i = 0; i < iMaxPackageIndex; ++i)

@@ -468,7 +468,7 @@ public class PropsManager
     }
 
     //获取物品图片名称 -1为本身人物
-    public string GetPropsIconName(int temp, int actor)
+    public string GetPropsIconName(int temp, int actor = -1)
     {
         if (allBaseProps.ContainsKey(temp))
             return allBaseProps[temp].IconName(actor);

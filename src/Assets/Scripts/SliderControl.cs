@@ -58,7 +58,7 @@ public class SliderControl {
 		InitArrowData ();
 	}
 
-	public SliderControl(Rect touchRect, InputManager inputManager, GuiData gdata, float BarWidthOrHeight, int itype){
+	public SliderControl(Rect touchRect, InputManager inputManager, GuiData gdata, float BarWidthOrHeight, int itype = 0){
 		if(gdata == null)
 			gdata = new GuiData ();
 		this.gdata = gdata;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AutoRecTiliTimer : EventTimer
 {
-    public AutoRecTiliTimer(int endTime, bool isRemove)
+    public AutoRecTiliTimer(int endTime, bool isRemove = false)
         : base(endTime, isRemove)
     {
         FightGUI.timeTili = endTime;

@@ -99,7 +99,7 @@ public class Statistics
         TDGAItem.OnUse(name, number);
     }
 
-    public static void OnMission(int type,string name,string info)
+    public static void OnMission(int type,string name,string info="")
     {
         if (!isEnable)
             return;

@@ -1,9 +1,9 @@
 using UnityEngine;
 
-public class UpdateResourceQuestion : IGUIEvent 
+public class UpdateClientResourceQuestion : IGUIEvent 
 {
 	bool isClient;
-	public UpdateResourceQuestion(bool isclient)
+	public UpdateClientResourceQuestion(bool isclient)
 	{
 		isClient = isclient;
 	}

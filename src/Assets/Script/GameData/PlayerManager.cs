@@ -24,6 +24,7 @@ public class PlayerManager
     private static bool isInFuben = false;                                                          // 是否在副本中
 
     public static AutoRecTiliTimer autoTili;                                                        // 玩家自动恢复体力计时器
+    public static class RoleStatus { public const EPlayerStatus none = EPlayerStatus.ENotHad; }
 
 	public static int TotalScore = 0;																										//玩家总评分
     /// <summary>
@@ -2277,7 +2278,7 @@ public class PlayerManager
     /// <param name="actor">角色ID</param>
     /// <param name="oldVis">旧的表现信息</param>
     /// <param name="newVis">新的表现信息</param>
-    public void ModifyPlayerEquipmentVisual(int actor, EquipmentVisual oldVis, EquipmentVisual newVis)
+    public void ModifyPlayerEquipmentVisual(int actor, EquipmentVisual oldVis, EquipmentVisual newVis = null)
     {
         if (CurrPlayers == null)
         {

@@ -32,6 +32,7 @@ public class SceneManager : MonoBehaviour
     public static IGUI toOpenGUI = null;
     public static bool isSlowMotion = false;
     public static float fSlowMotionStartTime = 0.0f;
+    public enum EsceneType { CHALLENGE = 3 }
 
     public bool FinishLoadBaseScene
     {
@@ -714,7 +715,7 @@ public class SceneManager : MonoBehaviour
         }
     }
 
-    public void TriggerEvent(int eventId, byte state) {
+    public void TriggerEvent(int eventId, byte state = 1) {
         if (this.sceneEvents.ContainsKey(eventId) && this.sceneEvents[eventId] != null) {
             this.sceneEvents[eventId].ChangeState(state);
         }

@@ -429,7 +429,7 @@ public class PetGUI : IGUI
 	}
 
 	//调整宠物数据
-	public static void ModifyLevelUpData(ref PetData pet, bool needToLoadIcon)
+	public static void ModifyLevelUpData(ref PetData pet, bool needToLoadIcon = false)
 	{
 		if (pet == null)
 		{

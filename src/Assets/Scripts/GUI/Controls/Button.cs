@@ -159,7 +159,7 @@ public class Button {
 	/// <summary>
 	/// UI显示
 	/// </summary>
-	public void Draw(Rect rect, string strContent)
+	public void Draw(Rect rect, string strContent = null)
 	{
 		if (isEnable) {
 			if (type == TYPE_NORMAL) {

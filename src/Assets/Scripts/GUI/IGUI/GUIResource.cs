@@ -11,7 +11,7 @@ public class GUIResource
     public float scale_x = 1.0f, scale_y = 1.0f;
     public int width, height;
     public float ox,oy;
-    public GUIResource(String file,bool auto,int x,int y)
+    public GUIResource(String file,bool auto=true,int x=0,int y=0)
     {    
 		Load(file,auto,x,y);
     }

@@ -622,7 +622,7 @@ public class RoleShowGUI : IGUI
 
     public void GUIEvent(int eventType)
     {
-        Control.guiManager.currentGUIStatusType = (GUIStatus)eventType;
+        Control.guiManager.currentGUIStatusType = (int)(GUIStatus)eventType;
         if (!gData.isFocus||!Control.inputManager.IsEnable)
         {
             return;

@@ -82,7 +82,7 @@ public class ShowInfoGUI : IGUI
 
     public void GUIEvent(int eventType)
     {
-        Control.guiManager.currentGUIStatusType = (GUIStatus)eventType;
+        Control.guiManager.currentGUIStatusType = (int)(GUIStatus)eventType;
         if (!gdata.isFocus||!Control.inputManager.IsEnable)
         {
             return;

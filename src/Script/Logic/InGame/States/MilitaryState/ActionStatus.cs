@@ -17,7 +17,7 @@ public class ActionStatus : BaseStatus
 			fCurStateDuration -= UnityEngine.Time.deltaTime;
 			if (fCurStateDuration <= 0f)
 			{
-				state.SetCurrRoundStatus(bStatus: true);
+				state.SetCurrRoundStatus(true);
 				fCurStateDuration = -1f;
 				state.Idle();
 			}

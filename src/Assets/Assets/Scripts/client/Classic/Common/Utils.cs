@@ -5,7 +5,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
-public class Utils
+public static class Utils
 {
     #region effect display
     public static string EFFECT_ROLE_LEVEL_UP = "ztx_shengji";//升级
@@ -147,7 +147,7 @@ public class Utils
         }
     }
 
-    public static GameObject GetChildrenGameObject(GameObject go, string name)
+    public static GameObject GetChildrenGameObject(this GameObject go, string name)
     {
         if (go == null)
         {

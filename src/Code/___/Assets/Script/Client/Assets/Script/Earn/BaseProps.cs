@@ -67,7 +67,7 @@ public class BaseProps
     private string strModel;
 
     //模型和图片的资源最好 模型和图标的数量是对应的 starInfo
-    public string IconName(int model)
+    public string IconName(int model = -1)
     {
         if (model != -1 && actorIconIds != null && actorIconIds.Length >= 1)
         {

@@ -1,0 +1,5 @@
+public interface IGUIEvent
+{
+    void ProcessOK();
+    void ProcessCancel();
+}

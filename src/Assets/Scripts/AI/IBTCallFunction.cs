@@ -1,0 +1,4 @@
+public interface IBTCallFunction
+{
+    bool CallFunction(AIBehaviour obj, EActorType type, BTNode node);
+}

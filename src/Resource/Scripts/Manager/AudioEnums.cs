@@ -1,0 +1,24 @@
+//声音的类型与音乐的播放方式
+
+public enum EAUDIO_TYPE
+{
+    EAUDIO_SOUND,
+    EAUDIO_MUSIC,
+    EAUDIO_UI,
+}
+
+public enum EMUSIC_TYPE
+{
+    EMUSIC_SCENE,
+    EMUSIC_FINISH,
+    EMUSIC_BOSS,
+    EMUSIC_LOGIN,
+    EMUSIC_ROLE,
+    EMUSIC_STOP,
+}
+
+public enum EMUSIC_PLAY_MODE
+{
+    EMUSIC_PLAY_ODER,
+    EMUSIC_PLAY_RANDOM,
+}

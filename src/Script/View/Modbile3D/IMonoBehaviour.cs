@@ -1,0 +1,4 @@
+public interface IMonoBehaviour
+{
+    void HandlerEvent(int event_type, IMonoBehaviour sender);
+}
