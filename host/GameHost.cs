@@ -3,7 +3,11 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class GameHost
@@ -13,17 +17,59 @@ public class GameHost
     public GameHost(string saveDir)
     {
         EngineLoop.Start(Path.GetFullPath(saveDir), FindAssets());
+        ResetGameStatics();
         control = new GameObject("Control").AddComponent<Control>();
     }
 
-    // The game's Assets folder (src/Assets), found from the working folder or the program's folder.
-    public static string FindAssets()
+    // Each run of the game starts in a fresh domain, as Unity starts it: the game's static fields go back to the
+    // values their initializers gave them (arrays and empty collections as new copies), so a second GameHost in
+    // one process is a second run of the program.
+    static List<(FieldInfo field, object value)> initialStatics;
+
+    static void ResetGameStatics()
     {
-        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        if (initialStatics == null)
+        {
+            initialStatics = new List<(FieldInfo, object)>();
+            foreach (Type type in typeof(Control).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                        initialStatics.Add((field, Copy(field.GetValue(null))));
+            }
+            return;
+        }
+        foreach ((FieldInfo field, object value) in initialStatics) field.SetValue(null, Copy(value));
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array) return array.Clone();
+        if (value is IEnumerable items && !(value is string) && !items.GetEnumerator().MoveNext()) return Activator.CreateInstance(value.GetType());
+        return value;
+    }
+
+    // The game's Assets folder (src/Assets), found from the working folder, the program's folder or this file's folder.
+    public static string FindAssets([CallerFilePath] string source = "")
+    {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(source) })
             for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 if (Directory.Exists(Path.Combine(dir.FullName, "src", "Assets")))
                     return Path.Combine(dir.FullName, "src", "Assets");
         throw new DirectoryNotFoundException("src/Assets not found");
+    }
+
+    // A value of the game's config (Resources/config.txt: key<TAB>value lines).
+    public static string ConfigValue(string key)
+    {
+        return File.ReadLines(Path.Combine(FindAssets(), "Resources", "config.txt")).Select(l => l.TrimEnd('\r').Split('\t')).First(f => f[0] == key)[1];
+    }
+
+    // The server stand-ins' data (stubs/Servers).
+    public static string ServersFolder
+    {
+        get { return Path.GetFullPath(Path.Combine(FindAssets(), "..", "..", "stubs", "Servers")); }
     }
 
     public void Frames(int n)

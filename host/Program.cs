@@ -1,10 +1,17 @@
-// Starts the game and reads commands from standard input (see README.md).
+// Starts the server stand-ins and the game, and reads commands from standard input (see README.md).
 using System;
+using System.IO;
+using Servers;
 
 public static class Program
 {
     public static void Main(string[] args)
     {
+        // The update server and the web service on the config's URLs; a taken port leaves that one out.
+        foreach (Func<IDisposable> start in new Func<IDisposable>[] {
+            () => new UpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), Path.Combine(GameHost.ServersFolder, "update")),
+            () => new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt")) })
+            try { start(); } catch (Exception e) { Console.Error.WriteLine("server stand-in not started: " + e.Message); }
         GameHost host = new GameHost(args.Length > 0 ? args[0] : "save");
         host.Frames(1);
         string line;

@@ -10,6 +10,7 @@ public class UpdateClientResourceQuestion : IGUIEvent
 	
 	public void ProcessOK() 
 	{
+		Control.guiManager.CloseGUI();
 		Control.updateManager.DoUpdate(isClient,true);
 	}
 

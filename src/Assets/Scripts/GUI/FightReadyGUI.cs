@@ -119,6 +119,7 @@ public class FightReadyGUI : IGUI
         {
             GUI.BeginGroup(new Rect(guiData.x, guiData.y, guiData.width, guiData.height));
 
+            DrawWindow(guiData.id);
             GUI.EndGroup();
         }
     }

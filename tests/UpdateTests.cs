@@ -1,0 +1,68 @@
+// Job 3: the update check and download against the update-server stand-in; the quit log to the web service.
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+public class UpdateTests : GameTest
+{
+    static readonly string updateFolder = Path.Combine(GameHost.ServersFolder, "update");
+
+    // Boots with the update enabled (as config enableUpdate 1) up to the server's question, then clicks 确定.
+    void AcceptUpdate()
+    {
+        host.Frames(1);
+        Config.enableUpdate = true;
+        // Frames at a pace that leaves the check's request time to be answered before its 8 s (240 frames) run out.
+        RunUntil(() => { Thread.Sleep(5); return Control.iGameStatus == Control.STATUS_CHECKVER; });
+        Assert.True(DrawnLike("正在检测新版本资源"));
+        RunUntil(() => { Thread.Sleep(5); return Drawn("发现新资源文件，是否进行更新?"); });
+        Assert.True(host.Press("确定"));
+    }
+
+    [Fact]
+    public void UpdateDownloadsTheNewResources()
+    {
+        using UpdateServer server = new UpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), updateFolder);
+        AcceptUpdate();
+        Assert.True(DrawnLike("下载："));
+        RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
+        host.Frames(2);
+        foreach (string name in new[] { "au/ui/anjian", "au/ui/sg_yy_denglujiemian" })
+            Assert.Equal(File.ReadAllText(Path.Combine(updateFolder, "res/android", name)), File.ReadAllText(Resource.S_DIR + name));
+        Assert.Equal("2", PlayerPrefs.GetString("resourceVer"));
+        Assert.False(Control.guiManager.IsHaveOpenGUI());
+    }
+
+    [Fact]
+    public void MissingFileGivesTheErrorBox()
+    {
+        string folder = Path.Combine(saveDir, "server");
+        foreach (string file in Directory.GetFiles(updateFolder, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith("anjian")))
+        {
+            string copy = Path.Combine(folder, Path.GetRelativePath(updateFolder, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        using UpdateServer server = new UpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), folder);
+        AcceptUpdate();
+        RunUntil(() => Drawn("更新失败，请检测网络连接是否正常！"));
+        Assert.Equal("", PlayerPrefs.GetString("resourceVer"));
+        Assert.NotEqual(Control.STATUS_LOGIN, Control.iGameStatus);
+    }
+}
+
+public class WebServiceTests : GameTest
+{
+    [Fact]
+    public void QuitLogReachesTheLogService()
+    {
+        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
+        EngineLoop.Quit();
+        Assert.True(SpinWait.SpinUntil(() => service.Logs.Count > 0, 5000));
+        Assert.Equal(((byte)NetManager.LogType.QUIT).ToString(), (string)service.Logs[0]["type"]);
+    }
+}
