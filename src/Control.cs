@@ -375,6 +375,7 @@ public class Control : MonoBehaviour
 
             AnnoumcementGUI.LoadActivityData();
         }
+        else guiManager.OpenGUI(new ShowInfoGUI(false, finish, "提示"));
     }
 
     public void SetLoadingScene(string name)

@@ -92,14 +92,14 @@ public class StartTests : GameTest
         Assert.False(PlayerPrefs.HasKey("playerattr_state") || PlayerPrefs.HasKey("tili_value"));
     }
 
-    // Control.FinishWriteRes drops the loader's message ("读取ti_scene时出错"): nothing shows it, the start just stops.
     [Fact]
-    public void ATableThatFailsToLoadStopsTheStart()
+    public void ATableThatFailsToLoadStopsTheStartWithItsMessage()
     {
         RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
         File.WriteAllText(Resource.S_DIR + "d/ti_scene.dat", "1\n1000\tnot a number\n");
         ClickStart();
         host.Frames(30);
+        Assert.True(Drawn("读取ti_scene时出错"));
         Assert.Equal(Control.STATUS_LOGIN, Control.iGameStatus);
         Assert.False(Drawn("继续") || PlayerPrefs.HasKey("finish_guide_fuben"));
     }

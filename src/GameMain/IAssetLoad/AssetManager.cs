@@ -57,6 +57,7 @@ public class AssetManager : MonoBehaviour
         }
     }
 
+    private static readonly string[] ACTOR_CLIPS = { "daiji1", "zhandoudaiji", "paobu1", "paobu2", "shouji1", "siwang1", "fukong", "xialuo", "daodi", "qishen", "attack01", "skill01", "skill02" };
     private string assetDir;
     private Dictionary<string, Asset> assets = new Dictionary<string, Asset>();
     private HashSet<string> commonAssets = new HashSet<string>();
@@ -273,6 +274,15 @@ public class AssetManager : MonoBehaviour
             if (!(request is EventRequest) && go.GetComponent<CharacterController>() == null)
             {
                 go.AddComponent<CharacterController>();
+            }
+            if (!(request is EventRequest) && go.animation == null)
+            {
+                // 占位模型：像角色模型一样带上动作（待机、跑、受击、死亡、浮空、技能）
+                Animation animation = go.AddComponent<Animation>();
+                foreach (string clip in ACTOR_CLIPS)
+                {
+                    animation[clip].wrapMode = WrapMode.Once;
+                }
             }
         }
         if (model.isFirstBorn)

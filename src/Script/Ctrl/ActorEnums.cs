@@ -20,7 +20,7 @@ public enum EStatus
     EEscape,
     EForhelp,
     EForProtest,
-    EDestroy = 511,  // a kind of EDie: a dead player stays dead (IsDead, revival) after the death animation
+    EDestroy = 6,  // own value: the HitStatus guard (state.CurrState == EDestroy) holds; only monsters reach it
 }
 
 public enum EActorType

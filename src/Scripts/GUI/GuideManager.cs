@@ -325,7 +325,7 @@ public class GuideManager : MonoBehaviour
                     GuideActor actor = new GuideActor();
                     actor.iActorId = actorId;
                     actor.iBigType = (EActorType)fi.GetByte();
-                    string str = fi.GetString();
+                    string str = actor.strName = fi.GetString();
                     str = fi.GetString();
                     str = fi.GetString();
                     fi.GetByte();

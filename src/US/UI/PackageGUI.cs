@@ -1238,7 +1238,7 @@ public class PackageGUI : IGUI
                     }
                 }
                 //脱下装备到背包
-                else if (iClickEquip >= 2)
+                else if (iClickEquip >= 2 && !selectedProp.isTryUse)
                 {
                     Props prop = null;
                     EquipmentVisual equipVisual = Control.equipmentManager.UnloadEquipment((EEquipmentPos)iClickEquip, selectPlayer.iActorId, ref prop);

@@ -11,14 +11,16 @@ public class WuPingSellGUI : IGUI
     private string strDes;
     private Props prop;
     private int iPrice;
+    private int iCount;
 
     public WuPingSellGUI(Props prop)
     {
         this.prop = prop;
         icon = prop.icon;
-        strName = prop.strName + " x" + prop.iCurStack;
+        iCount = Mathf.Max(1, prop.iCurStack);     //穿过的装备数量为0
+        strName = prop.strName + " x" + iCount;
         Control.equipmentManager.GetStrenData(ref prop);
-        iPrice = prop.iSellMoney * prop.iCurStack;
+        iPrice = prop.iSellMoney * iCount;
         strDes = "出售可获得" + iPrice + "金币";
     }
 
@@ -93,7 +95,7 @@ public class WuPingSellGUI : IGUI
         Control.audioManager.PlayUISound("ui/anjian", false);
         if (eventType == 2)
         {
-            Control.packageManager.SellProps(prop.iPropsId, prop.iCurStack, iPrice);
+            Control.packageManager.SellProps(prop.iPropsId, iCount, iPrice);
         }
         Control.guiManager.CloseGUI(this);
     }

@@ -11,12 +11,15 @@ namespace UnityEngine
 
         // What the phone answers to pay ("fail" unless a test changes it).
         public static string PayResult { get; set; } = "fail";
+        // The phone's sales channel ("104" shows the settings' About and more-games buttons).
+        public static string ChannelName { get; set; } = "0";
         // The path last handed to InstallClient.
         public static string InstalledClient { get; internal set; }
 
         public void Call(string methodName, params object[] args)
         {
-            if (methodName == "pay") Answer(args[0] + ":pay:" + PayResult);
+            // The payment takes a frame more than other calls: the game opens its wait window first.
+            if (methodName == "pay") { string result = args[0] + ":pay:" + PayResult; EngineLoop.nextFrame.Add(() => Answer(result)); }
             else if (methodName == "exitSDK") Answer("0:exit:true");
             else if (methodName == "InstallClient") InstalledClient = (string)args[0];
         }
@@ -27,7 +30,7 @@ namespace UnityEngine
             "GetNetworkType" => "WIFI",
             "getWifiConnect" => true,
             "getSDcardPath" => Application.persistentDataPath,
-            "getChannelName" => "0",
+            "getChannelName" => ChannelName,
             _ => throw new NotSupportedException(methodName)
         });
 

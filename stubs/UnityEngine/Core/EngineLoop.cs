@@ -39,7 +39,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Load();
-            AndroidJavaObject.PayResult = "fail";
+            AndroidJavaObject.PayResult = "fail"; AndroidJavaObject.ChannelName = "0";
             AndroidJavaObject.InstalledClient = null;
             NewScene();
         }

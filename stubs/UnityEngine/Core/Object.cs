@@ -9,7 +9,7 @@ namespace UnityEngine
         internal bool destroyed;
         string objectName = "";
 
-        public virtual string name { get => objectName; set => objectName = value; }
+        public virtual string name { get => objectName; set => objectName = value ?? ""; }
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 

@@ -282,7 +282,7 @@ public class FightGUI : MonoBehaviour
             {
                 Control.eventTimerManager.Del(PlayerManager.autoTili);
                 PlayerManager.currRecord.ModifyTili(5, false);
-                PlayerManager.autoTili = new AutoRecTiliTimer(Record.REC_TILI_TIME);
+                Control.eventTimerManager.Add(PlayerManager.autoTili = new AutoRecTiliTimer(Record.REC_TILI_TIME));
                 PlayerPrefs.SetInt("tili_value", PlayerManager.currRecord.CurrTili);
             }
 

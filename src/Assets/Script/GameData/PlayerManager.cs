@@ -1354,16 +1354,17 @@ public class PlayerManager
         if( lastTime.TotalDays >= 1 && lastTime.TotalDays < 2 ||diffMouth)
         {
            
-            dayLogin += 1;
+            dayLogin += 1; loginGet = -1;
             PlayerPrefs.SetString("Task", string.Empty);		//主线任务初始化
             PlayerPrefs.SetString("TaskProgress", string.Empty);
             PlayerPrefs.SetString("pay_oneday", string.Empty);   // 今日累计充值
         }
         else if (lastTime.TotalDays >= 2)
         {
-            dayLogin = 1;
+            dayLogin = 1; loginGet = -1;
             PlayerPrefs.SetString("pay_oneday", string.Empty);   // 今日累计充值
         }
+        if (isLogon) { PlayerPrefs.SetInt("DayLogin", dayLogin); PlayerPrefs.SetInt("LoginIsGet", loginGet); if (loginGet == -1) SceneManager.toOpenGUI = new DayLoginGUI(); }
     }
     public void LoadRecordData(ref string finish)
     {

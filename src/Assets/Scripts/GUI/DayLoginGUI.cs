@@ -157,7 +157,8 @@ public class DayLoginGUI : IGUI
 			}
 			break;
 		case 5:
-			break;
+			new SuccessGUI().GainLoginAward(this.dayLogin);
+			goto case 1;
 		default:
 			return;
 		}

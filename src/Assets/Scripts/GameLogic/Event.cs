@@ -35,7 +35,7 @@ public class EventRequest : MilitaryRequest
             m_state = eve.AddComponent<PassiveEventState>();
             eve.transform.localScale = new Vector3(scale.x, scale.y, scale.z);
         }
-        else if (eventType == (int)EEventType.EConvoy || eventType == (int)EEventType.ECollect || eventType == (int)EEventType.EOpenBox)
+        else
         {
             m_state = eve.AddComponent<DrivingEventState>();
         }

@@ -4,7 +4,11 @@ using UnityEngine;
 //获得道具提示，不入界面栈，由GUIManager每帧Action/Draw，显示几秒后关闭
 public class GetPropsTipsGUI : IGUI
 {
-    public static readonly GetPropsTipsGUI Instance = new GetPropsTipsGUI();
+    static GetPropsTipsGUI instance;
+    public static GetPropsTipsGUI Instance
+    {
+        get { return instance ?? (instance = new GetPropsTipsGUI()); }
+    }
 
     private GUIResource guiRes;
     private GuiData gdata;

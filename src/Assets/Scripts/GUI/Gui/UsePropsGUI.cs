@@ -4,7 +4,11 @@ using UnityEngine;
 //获得更好的装备后，在主城询问是否装备；不入界面栈，由GUIManager每帧Action/Draw
 public class UsePropsGUI : IGUI
 {
-    public static readonly UsePropsGUI Instance = new UsePropsGUI();
+    static UsePropsGUI instance;
+    public static UsePropsGUI Instance
+    {
+        get { return instance ?? (instance = new UsePropsGUI()); }
+    }
 
     private GUIResource guiRes;
     private GuiData gdata;
@@ -37,7 +41,7 @@ public class UsePropsGUI : IGUI
         gdata.width = guiRes.width;
         gdata.height = guiRes.height;
         gdata.x = (Screen.width - gdata.width) / 2f;
-        gdata.y = (Screen.height - gdata.height) / 2f;
+        gdata.y = Screen.height - gdata.height;     //底部：按钮不落在主城的触摸区上
     }
 
     public void Open()
