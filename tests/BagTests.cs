@@ -8,17 +8,6 @@ public class BagTests : GameTest
 {
     const string Worn = "10001,0,0,101|10003,0,0,101|10005,0,0,101";
 
-    // Continues a record with these props, gold, crossings and pets into the town.
-    void Town(string props, int gold = 777, string roles = "101,1,0", string crossings = "2101,3|2102,-1", string pets = "")
-    {
-        SaveRecord(roles, props);
-        PlayerPrefs.SetInt("curr_money_value", gold);
-        PlayerPrefs.SetString("crossing_state", crossings);
-        PlayerPrefs.SetString("pet_state", pets);
-        ClickStart();
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 1000 && DrawnTexture("zjm_dingbu"));
-    }
-
     // A tap on the role in the middle of the town opens the bag.
     void OpenBag()
     {
@@ -29,7 +18,7 @@ public class BagTests : GameTest
     [Fact]
     public void TheBagPagesComparesAndWearsTheChosenPieceAndSavesIt()
     {
-        Town("20001,3,3,1|10002,1,0,1|10006,1,0,1|" + Worn);
+        StartInTown(props: "20001,3,3,1|10002,1,0,1|10006,1,0,1|" + Worn);
         OpenBag();
         Assert.True(Drawn("攻击：60") && Drawn("1/5"));
         host.Click(930, 465);
@@ -54,7 +43,7 @@ public class BagTests : GameTest
     [Fact]
     public void SellingTakesTheItemFromTheBagAndPaysItsPrice()
     {
-        Town("20001,3,3,1|10002,1,0,1|" + Worn);
+        StartInTown(props: "20001,3,3,1|10002,1,0,1|" + Worn);
         OpenBag();
         host.Click(840, 160);
         host.Press("出售");
@@ -80,7 +69,7 @@ public class BagTests : GameTest
     [Fact]
     public void StrengtheningChargesGoldRaisesTheLevelAndStopsAtTheTopOrWithoutGold()
     {
-        Town(Worn, 1400);
+        StartInTown(props: Worn, gold: 1400);
         OpenBag();
         host.Click(290, 190);
         host.Press("强化");
@@ -110,7 +99,7 @@ public class BagTests : GameTest
     [Fact]
     public void AnOutfitBoughtWithGoldIsOfferedAndWorn()
     {
-        Town(Worn, 6000);
+        StartInTown(props: Worn, gold: 6000);
         host.Click(1040, 640);
         RunUntil(() => Drawn("5000金币") && Drawn("铁甲 Lv.0"));
         host.Press("购买");
@@ -125,7 +114,7 @@ public class BagTests : GameTest
     [Fact]
     public void AnOutfitNeedsTheGoldOrTheFragments()
     {
-        Town(Worn);
+        StartInTown(props: Worn);
         host.Click(1040, 640);
         RunUntil(() => Drawn("5000金币"));
         host.Press("购买");
@@ -143,7 +132,7 @@ public class BagTests : GameTest
     [Fact]
     public void ALockedRoleShowsItsStatsAndSkills()
     {
-        Town(Worn);
+        StartInTown(props: Worn);
         host.Click(350, 400);
         host.Click(640, 380);
         RunUntil(() => Drawn("幻月影") && Drawn("生命： 500") && Drawn("攻击： 50") && Drawn("月影斩:快速斩击"));
@@ -155,7 +144,7 @@ public class BagTests : GameTest
     [Fact]
     public void TooLittlePowerAdvisesTheBagPetsAndStore()
     {
-        Town(Worn, crossings: "2101,3|2102,3|2201,3|2202,-1");
+        StartInTown(props: Worn, crossings: "2101,3|2102,3|2201,3|2202,-1");
         host.Click(1190, 630);
         RunUntil(() => Drawn("推荐战力：1500"));
         host.Click(1190, 630);
@@ -181,11 +170,9 @@ public class BagTests : GameTest
     [Fact]
     public void AfterADefeatTheStrengthenScreenLevelsPetsGearAndSkillsWithinGoldAndLevel()
     {
-        Town(Worn, 1600, "101,2,0", "2101,-1", "701,1,-1,0");
-        host.Click(1190, 630);
-        RunUntil(() => DrawnTexture("xgk_jinru"));
-        host.Click(1190, 630);
-        RunUntil(() => SceneManager.sceneData.iSceneID == 2101 && DrawnTexture("zd_touxiangkuang"));
+        StartInTown("101,2,0", Worn, 1600, "2101,-1", "701,1,-1,0");
+        OpenMap();
+        EnterStage(2101);
         EngineLoop.TouchBegin(1, 170, 550);
         host.Frames(1);
         EngineLoop.TouchMove(1, 170, 450);
@@ -225,10 +212,9 @@ public class BagTests : GameTest
     [Fact]
     public void TrialGearIsWornInTheStageCannotBeTakenOffAndEndsOnLeaving()
     {
-        Town(Worn);
+        StartInTown(props: Worn);
         PlayerPrefs.SetInt("first_onecross", 1);
-        host.Click(1190, 630);
-        RunUntil(() => DrawnTexture("xgk_jinru"));
+        OpenMap();
         host.Click(1190, 630);
         RunUntil(() => DrawnTexture("sy_di"));
         host.Click(640, 445);

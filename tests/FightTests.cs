@@ -7,33 +7,19 @@ using Xunit;
 
 public class FightTests : GameTest
 {
-    PlayerState Me => PlayerManager.CurrControlPlayerState;
     MonsterState[] Monsters => ActorManager.allActorScript.Values.OfType<MonsterState>().ToArray();
     MonsterState Nearest => Monsters.OrderBy(m => Vector3.Distance(m.Transform.position, Me.Transform.position)).First();
 
-    // From the town through the stage map into stage 2101.
-    void EnterStage(string roles = "101,1,0", string props = "20001,3,3,1", System.Action inTown = null)
+    // From the town through the stage map into stage 1-1 (2101), past its ready sign, which closes itself.
+    void StartFight(string roles = "101,1,0", string props = "20001,3,3,1", System.Action inTown = null)
     {
         StartInTown(roles, props);
-        if (inTown != null) inTown();
-        host.Click(1190, 630);  // 关卡: the stage map
-        RunUntil(() => Control.guiManager.IsHaveOpenGUI());
+        inTown?.Invoke();
+        OpenMap();
         host.Click(320, 360);   // stage 1-1
-        host.Click(1190, 630);  // 进入
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 2101 && DrawnTexture("zd_touxiangkuang"));
-        RunUntil(() => Control.guiManager.IsHaveOpenGUI());  // the "ready" sign, which closes itself
+        EnterStage(2101);
+        RunUntil(() => Control.guiManager.IsHaveOpenGUI());
         RunUntil(() => !Control.guiManager.IsHaveOpenGUI());
-    }
-
-    // Drags the joystick (bottom-left zone) from its centre by (dx, dy) screen pixels for some frames.
-    void Stick(float dx, float dy, int frames)
-    {
-        EngineLoop.TouchBegin(1, 170, 550);
-        host.Frames(1);
-        EngineLoop.TouchMove(1, 170 + dx, 550 + dy);
-        host.Frames(frames);
-        EngineLoop.TouchEnd(1);
-        host.Frames(1);
     }
 
     // The damage numbers (red, yellow for a critical hit) drawn in the last frame: digits of one colour, size and height.
@@ -69,7 +55,7 @@ public class FightTests : GameTest
     [Fact]
     public void JoystickMovesThePlayerAndTheCameraFollowsButNotWhenRooted()
     {
-        EnterStage();
+        StartFight();
         Vector3 start = Me.Transform.position, camera = Camera.main.transform.position;
         Stick(0, -100, 20);
         Vector3 moved = Me.Transform.position - start;
@@ -89,7 +75,7 @@ public class FightTests : GameTest
     [Fact]
     public void AttackAndSkillButtonsHitTheMonsterAndCoolDown()
     {
-        EnterStage();
+        StartFight();
         Stick(0, -100, 35);
         RunUntil(() => Vector3.Distance(Nearest.Transform.position, Me.Transform.position) < 2);
         TapUntil(1180, 620, () => Me.current_animation == "attack01");  // after a dash (paobu2) if the monster stepped back
@@ -120,7 +106,7 @@ public class FightTests : GameTest
     [Fact]
     public void AKilledMonsterDropsGoldAndItemsThatFlyToThePlayer()
     {
-        EnterStage();
+        StartFight();
         PlayerManager.currRecord.ModifyAuxiliary(EAuxiliary.ExtraDropPro, 1f);  // a double-drop bonus: the 50% drops are sure
         int gold = PlayerManager.currRecord.iGold, potions = PropsManager.HP_BUFF.iCurStack;
         Stick(0, -100, 35);
@@ -145,7 +131,7 @@ public class FightTests : GameTest
     [Fact]
     public void BurningHurtsOverTimeAndPotionsHealUpToThreeTimesAStage()
     {
-        EnterStage(props: "20001,5,5,1");
+        StartFight(props: "20001,5,5,1");
         Func<string> potions = () => GUIRecorder.Records.Last(r => r.Rect == new Rect(900, 680, 50, 26)).Text;
         host.Touch(900, 660);
         Assert.True(DrawnLike("当前生命值为最大值!"));
@@ -182,7 +168,7 @@ public class FightTests : GameTest
     public void MonstersWanderPursueAndAttackAndTheBravePetFollowsAndFights()
     {
         PlayerPrefs.SetString("pet_state", "701,1,0,1");
-        EnterStage();
+        StartFight();
         PartnerState pet = PlayerManager.partners.Single();
         MonsterState monster = Monsters.First();
         Vector3 born = monster.Transform.position;
@@ -210,7 +196,7 @@ public class FightTests : GameTest
     [Fact]
     public void KillsGiveExperienceThatRaisesTheLevelAndIsSaved()
     {
-        EnterStage("101,1,90");
+        StartFight("101,1,90");
         Stick(0, -100, 35);
         KillNearest();
         int kills = 2 - Monsters.Count(m => !m.IsDead);  // the sweep may take both 山妖 (20 experience each)
@@ -234,7 +220,7 @@ public class FightTests : GameTest
     [Fact]
     public void TheRoleButtonHandsControlToTheOtherOwnedRoleInPlace()
     {
-        EnterStage("101,1,0|102,1,0");
+        StartFight("101,1,0|102,1,0");
         Stick(0, -100, 10);
         host.Frames(10);
         PlayerState first = Me;
@@ -252,7 +238,7 @@ public class FightTests : GameTest
     public void ADeadPetIsRevivedForGold()
     {
         PlayerPrefs.SetString("pet_state", "701,1,0,1");
-        EnterStage();
+        StartFight();
         PartnerState pet = PlayerManager.partners.Single();
         Stick(0, -100, 35);
         RunUntil(() => pet.IsDead, 3000);
@@ -281,7 +267,7 @@ public class FightTests : GameTest
     [Fact]
     public void TheDeadPlayerIsRevivedForPayWhileRevivesAreLeft()
     {
-        EnterStage();
+        StartFight();
         PlayerState player = Die();
         Assert.True(Drawn("(剩余复活次数:3)") && Drawn("2元 "));
         host.Frames(60);
@@ -301,7 +287,7 @@ public class FightTests : GameTest
     [Fact]
     public void WithNoRevivesLeftTheDeadPlayerStaysDeadAndTheFightFails()
     {
-        EnterStage();
+        StartFight();
         ReliveGUI.ReliveNum = 0;  // three revives spent in this stage
         PlayerState player = Die();
         Assert.True(Drawn("(本次副本复活次数已使用完毕)"));
@@ -317,7 +303,7 @@ public class FightTests : GameTest
     [Fact]
     public void ADeadRoleIsLeftForTheLivingOneAndCannotBeTakenBack()
     {
-        EnterStage("101,1,0|102,1,0");
+        StartFight("101,1,0|102,1,0");
         PlayerState first = Me;
         Stick(0, -100, 35);
         RunUntil(() => first.IsDead, 6000);
@@ -334,7 +320,7 @@ public class FightTests : GameTest
     [Fact]
     public void AnUnownedRoleCanNeitherBeTakenNorRevived()
     {
-        EnterStage();
+        StartFight();
         host.Click(68, 208);
         host.Frames(1);
         Assert.True(DrawnLike("通关1-2后才开启该功能"));
@@ -354,7 +340,7 @@ public class FightTests : GameTest
         System.IO.StringWriter errors = new System.IO.StringWriter();
         System.IO.TextWriter stderr = Console.Error;
         Console.SetError(errors);
-        try { EnterStage(inTown: () => System.IO.File.Delete(Resource.S_DIR + "bt/yaoguai.ai")); }
+        try { StartFight(inTown: () => System.IO.File.Delete(Resource.S_DIR + "bt/yaoguai.ai")); }
         finally { Console.SetError(stderr); }
         Assert.Contains("yaoguai.ai", errors.ToString());
         Vector3[] places = Monsters.Select(m => m.Transform.position).ToArray();

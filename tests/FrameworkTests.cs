@@ -8,15 +8,6 @@ using Xunit;
 
 public class FrameworkTests : GameTest
 {
-    // Continues a saved record into the town after changing its saved values.
-    void ContinueInTown(System.Action change)
-    {
-        SaveRecord("101,1,0", "20001,3,3,1");
-        change();
-        ClickStart();
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 1000 && DrawnTexture("zjm_dingbu"));
-    }
-
     static bool Music(string name) => Control.audioManager.musicSource.isPlaying && Control.audioManager.musicSource.clip.name == name;
 
     AudioSource[] Playing => host.control.GetComponents<AudioSource>().Where(s => s.isPlaying).ToArray();
@@ -39,7 +30,7 @@ public class FrameworkTests : GameTest
     [Fact]
     public void StaminaRisesOnlineEveryPeriodUpToTheCap()
     {
-        ContinueInTown(() => { PlayerPrefs.SetInt("recover_time", 10); PlayerPrefs.SetInt("RemTiliTime", 4); });
+        StartInTown(change: () => { PlayerPrefs.SetInt("recover_time", 10); PlayerPrefs.SetInt("RemTiliTime", 4); });
         Assert.True(Drawn("40/50") && DrawnLike("(00:00:0"));
         RunUntil(() => Drawn("45/50"), 200);
         Assert.True(DrawnLike("(00:00:") && PlayerPrefs.GetInt("tili_value") == 45);
@@ -52,7 +43,7 @@ public class FrameworkTests : GameTest
     [Fact]
     public void StaminaCatchesUpOfflineButNeverPassesTheCap()
     {
-        ContinueInTown(() => { PlayerPrefs.SetInt("tili_value", 10); PlayerPrefs.SetString("exit_time", DateTime.Now.AddHours(-1).ToString()); });
+        StartInTown(change: () => { PlayerPrefs.SetInt("tili_value", 10); PlayerPrefs.SetString("exit_time", DateTime.Now.AddHours(-1).ToString()); });
         Assert.True(Drawn("20/50") && DrawnLike("(00:28:"));
         Assert.Equal(20, PlayerPrefs.GetInt("tili_value"));
         EngineLoop.Quit();

@@ -12,8 +12,10 @@ public abstract class GameTest : IDisposable
     protected readonly string saveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     protected GameHost host;
 
+    // The same seed for every test, so that chances (hits, drops, draws) fall the same way each run.
     protected GameTest()
     {
+        UnityEngine.Random.seed = 12345;
         host = new GameHost(saveDir);
     }
 
@@ -67,14 +69,44 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.SetString("exit_time", DateTime.Now.ToString());
     }
 
-    // Continues a saved record into the town (scene 1000) with its HUD drawn.
-    protected void StartInTown(string roles = "101,1,0", string props = "20001,3,3,1")
+    // Continues a saved record into the town (scene 1000) with its HUD drawn; change alters the saved values first.
+    protected void StartInTown(string roles = "101,1,0", string props = "20001,3,3,1", int gold = 777, string crossings = "2101,3|2102,-1", string pets = null, System.Action change = null)
     {
         SaveRecord(roles, props);
+        PlayerPrefs.SetInt("curr_money_value", gold);
+        PlayerPrefs.SetString("crossing_state", crossings);
+        if (pets != null) PlayerPrefs.SetString("pet_state", pets);
+        change?.Invoke();
         ClickStart();
         RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 1000 && DrawnTexture("zjm_dingbu"));
     }
 
+    // The town HUD's 关卡 opens the stage map.
+    protected void OpenMap()
+    {
+        host.Click(1190, 630);
+        RunUntil(() => DrawnTexture("xgk_jinru"));
+    }
+
+    // The map's 进入 (where 关卡 was): the chosen stage loads with its fight HUD.
+    protected void EnterStage(int scene)
+    {
+        host.Click(1190, 630);
+        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == scene && DrawnTexture("zd_touxiangkuang"));
+    }
+
+    // Drags the joystick (bottom-left zone) from its centre by (dx, dy) screen pixels for some frames.
+    protected void Stick(float dx, float dy, int frames)
+    {
+        EngineLoop.TouchBegin(1, 170, 550);
+        host.Frames(1);
+        EngineLoop.TouchMove(1, 170 + dx, 550 + dy);
+        host.Frames(frames);
+        EngineLoop.TouchEnd(1);
+        host.Frames(1);
+    }
+
+    protected PlayerState Me => PlayerManager.CurrControlPlayerState;
     protected bool DrawnTexture(string name) => GUIRecorder.Records.Any(r => r.Texture == name);
     protected bool Drawn(string text) => GUIRecorder.Records.Any(r => r.Text == text);
     protected bool DrawnLike(string part) => GUIRecorder.Records.Any(r => r.Text != null && r.Text.Contains(part));

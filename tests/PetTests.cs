@@ -6,16 +6,8 @@ using Xunit;
 
 public class PetTests : GameTest
 {
-    // Continues a record (role 101 at level 2, stage 2102 open) into the town.
-    void StartWithPets(string props, string pets, int gold)
-    {
-        SaveRecord("101,2,30", props);
-        PlayerPrefs.SetString("pet_state", pets);
-        PlayerPrefs.SetInt("curr_money_value", gold);
-        PlayerPrefs.SetString("guide_state", "21020001,0");  // the tutorial of stage 2102 was seen
-        ClickStart();
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 1000 && DrawnTexture("zjm_dingbu"));
-    }
+    // Continues a record (role 101 at level 2, stage 2102 open, its tutorial seen) into the town.
+    void StartWithPets(string props, string pets, int gold) => StartInTown("101,2,30", props, gold, pets: pets, change: () => PlayerPrefs.SetString("guide_state", "21020001,0"));
 
     void OpenPets()
     {
@@ -33,10 +25,8 @@ public class PetTests : GameTest
     // until the stage is cleared; the boss 虎魄 drops 灵燕; the clear's gift bag is closed and the pet's hand tapped.
     void CatchScreenAfterTheBoss()
     {
-        host.Click(1190, 630);
-        RunUntil(() => DrawnTexture("xgk_jinru"));
-        host.Click(1190, 630);
-        RunUntil(() => SceneManager.sceneData.iSceneID == 2102 && DrawnTexture("zd_touxiangkuang"));
+        OpenMap();
+        EnterStage(2102);
         bool toDie = false;
         foreach (MonsterState monster in ActorManager.allActorScript.Values.OfType<MonsterState>())
             monster.ModifyProperty(EMiliAttr.ECurHP, 1, false, 0, ref toDie);

@@ -7,36 +7,11 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-    // Continues a record with these crossings and stamina into the town and opens the stage map (HUD 关卡).
-    void OpenMap(string crossings, int tili = 40, string pets = "")
-    {
-        SaveRecord("101,1,0", "20001,3,3,1");
-        PlayerPrefs.SetString("crossing_state", crossings);
-        PlayerPrefs.SetInt("tili_value", tili);
-        PlayerPrefs.SetString("pet_state", pets);
-        ClickStart();
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && DrawnTexture("zjm_dingbu"));
-        host.Click(1190, 630);
-        RunUntil(() => DrawnTexture("xgk_jinru"));
-    }
-
-    // The map's enter button, then the stage loads with its fight HUD.
-    void Enter(int scene)
-    {
-        host.Click(1190, 630);
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == scene && DrawnTexture("zd_touxiangkuang"));
-    }
-
     // Pushes the joystick (bottom left) toward a place on the ground for a few frames.
     void Step(Vector3 to)
     {
         Vector3 way = (to - PlayerManager.CurrControlPlayerTrans.position).normalized * 100;
-        EngineLoop.TouchBegin(1, 170, 550);
-        host.Frames(1);
-        EngineLoop.TouchMove(1, 170 + way.x, 550 - way.z);
-        host.Frames(6);
-        EngineLoop.TouchEnd(1);
-        host.Frames(1);
+        Stick(way.x, -way.z, 6);
     }
 
     // Walks to the nearest living monster and taps the attack button next to it, until the condition holds.
@@ -62,7 +37,8 @@ public class StageTests : GameTest
     [Fact]
     public void TheMapPlacesTheStagesWithStarsPowerAndStamina()
     {
-        OpenMap("2101,3|2102,2|2201,-1");
+        StartInTown(crossings: "2101,3|2102,2|2201,-1");
+        OpenMap();
         Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_yaoshengu" && r.Rect == new Rect(270, 310, 100, 100));
         Assert.StartsWith("0/", ChapterStars());
         Assert.True(Drawn("第2章") && Drawn("40/50") && Drawn("推荐战力：300") && Drawn("妖神谷"));
@@ -76,7 +52,7 @@ public class StageTests : GameTest
         host.Click(768, 288);
         host.Frames(1);
         Assert.True(Drawn("推荐战力：150"));
-        Enter(2102);
+        EnterStage(2102);
         Assert.Equal(35, PlayerManager.currRecord.CurrTili);
         Assert.Empty(EngineLoop.Errors);
     }
@@ -84,8 +60,9 @@ public class StageTests : GameTest
     [Fact]
     public void EnteringSpendsStaminaAndSpawnsEveryoneInPlace()
     {
-        OpenMap("2101,-1", 40, "701,1,0,0");
-        Enter(2101);
+        StartInTown(crossings: "2101,-1", pets: "701,1,0,0");
+        OpenMap();
+        EnterStage(2101);
         Assert.Equal(35, PlayerManager.currRecord.CurrTili);
         Assert.True(At(Actor(101), 0, 0) && Actor(101).activeSelf && PlayerManager.CurrControlPlayerState != null);
         Assert.True(At(Actor(701), -3, 0));
@@ -98,7 +75,8 @@ public class StageTests : GameTest
     [Fact]
     public void AStageThatCannotBeEnteredSpendsNothing()
     {
-        OpenMap("2101,-1", 3);
+        StartInTown(crossings: "2101,-1", change: () => PlayerPrefs.SetInt("tili_value", 3));
+        OpenMap();
         host.Click(1190, 630);
         host.Frames(2);
         Assert.True(Drawn("体力不足，是否前往商城购买？"));
@@ -114,8 +92,9 @@ public class StageTests : GameTest
     [Fact]
     public void AClearedPartitionOpensItsDoorStartsTheNextAndThePortalMovesOn()
     {
-        OpenMap("2101,3|2102,3|2201,-1");
-        Enter(2201);
+        StartInTown(crossings: "2101,3|2102,3|2201,-1");
+        OpenMap();
+        EnterStage(2201);
         Assert.True(Event(22011).activeSelf && !Event(22012).activeSelf && !Event(22013).activeSelf);
         Fight(() => SceneManager.sceneData.iCurrPartition == 2);
         Assert.False(Event(22011).activeSelf);
@@ -133,8 +112,9 @@ public class StageTests : GameTest
     [Fact]
     public void ClearingAStageAwardsStarsUnlocksTheNextAndDealsCardsThatReturnLeaves()
     {
-        OpenMap("2101,3|2102,3|2201,-1");
-        Enter(2201);
+        StartInTown(crossings: "2101,3|2102,3|2201,-1");
+        OpenMap();
+        EnterStage(2201);
         Fight(() => SceneManager.hadFinishFuben);
         RunUntil(() => Drawn("战斗成功"));
         Assert.True(Drawn("奖励：  <color=yellow>500</color>") && DrawnLike("时间：  00:00:"));
@@ -167,8 +147,9 @@ public class StageTests : GameTest
     [Fact]
     public void PauseContinuesRestartsOnlyWhenConfirmedAndLeavesForTheTown()
     {
-        OpenMap("2101,-1");
-        Enter(2101);
+        StartInTown(crossings: "2101,-1");
+        OpenMap();
+        EnterStage(2101);
         RunUntil(() => DrawnTexture("zb_kaishi"));
         RunUntil(() => !DrawnTexture("zb_di"));
         host.Click(1242, 40);

@@ -8,15 +8,6 @@ using Xunit;
 
 public class StoreTests : GameTest
 {
-    // Continues a record into the town with this much gold and these props.
-    void Town(int gold, string props = "20001,3,3,1")
-    {
-        SaveRecord("101,1,0", props);
-        PlayerPrefs.SetInt("curr_money_value", gold);
-        ClickStart();
-        RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 1000 && DrawnTexture("zjm_dingbu"));
-    }
-
     void Click(float x, float y, Func<bool> then)
     {
         host.Click(x, y);
@@ -30,7 +21,7 @@ public class StoreTests : GameTest
     [Fact]
     public void BuyingWithGoldGrantsTheItemAndSavesTheCounters()
     {
-        Town(3000);
+        StartInTown(gold: 3000);
         OpenStore();
         Click(480, 555, () => Drawn("恭喜获得青铜剑"));   // 青铜剑 2000金币
         Assert.Equal(1000, Gold);
@@ -46,7 +37,7 @@ public class StoreTests : GameTest
     [Fact]
     public void TooLittleGoldOrAFullBagBuysNothing()
     {
-        Town(300, "20001,3,3,1|" + string.Join("|", Enumerable.Repeat("10001,1,0,1", 56)));
+        StartInTown(props: "20001,3,3,1|" + string.Join("|", Enumerable.Repeat("10001,1,0,1", 56)), gold: 300);
         OpenStore();
         Click(200, 555, () => Drawn("金币不够"));          // 血药x5 500金币
         RunUntil(() => Drawn("体力20点"));                  // the store turns to the stamina and gold tab
@@ -62,7 +53,7 @@ public class StoreTests : GameTest
     [Fact]
     public void AFreeRowCostsNothingAndStaminaStopsAtTheCap()
     {
-        Town(777);
+        StartInTown(gold: 777);
         OpenStore();
         Click(760, 555, () => Drawn("恭喜获得免费血药x2")); // 免费领取
         Assert.Equal(777, Gold);
@@ -78,7 +69,7 @@ public class StoreTests : GameTest
     [Fact]
     public void PayingMoneyWaitsForTheBillingThatFailsAndGrantsNothing()
     {
-        Town(3000);
+        StartInTown(gold: 3000);
         OpenStore();
         Click(400, 130, () => Drawn("6元"));                 // 金币x10000 for 6元
         Click(480, 555, () => Drawn("支付处理中.."));
@@ -100,7 +91,7 @@ public class StoreTests : GameTest
     public void LuckyDrawChargesGoldAndGrantsTheGuaranteedPrize()
     {
         PlayerPrefs.SetInt("luckyStore_count", 3);   // two draws before: the third is sure to give 铁剑
-        Town(3000);
+        StartInTown(gold: 3000);
         OpenLuckyStore();
         Click(360, 345, () => Drawn("2000"));         // 抽奖: 1000 gold at once
         Click(360, 345, () => Drawn("正在抽奖"));
@@ -116,7 +107,7 @@ public class StoreTests : GameTest
     public void LuckyDrawNeedsTheGoldOrATicket()
     {
         PlayerPrefs.SetInt("luckyStore_count", 3);
-        Town(500, "20001,3,3,1|40001,1,0,1");
+        StartInTown(props: "20001,3,3,1|40001,1,0,1", gold: 500);
         OpenLuckyStore();
         Click(360, 345, () => Drawn("金币不够") && DrawnTexture("sc_beijing"));   // and the store opens
         Click(55, 45, () => !DrawnTexture("sc_beijing"));
@@ -132,7 +123,7 @@ public class StoreTests : GameTest
     [Fact]
     public void PrizesAfterTheGuaranteesFollowTheWeights()
     {
-        Town(0);
+        StartInTown(gold: 0);
         UnityEngine.Random.seed = 7;
         int[] count = new int[4];
         LuckyStoreGUI lucky = new LuckyStoreGUI();
@@ -155,7 +146,7 @@ public class StoreTests : GameTest
     public void ACodeGrantsItsRewardsAndTheTogglesAreSaved()
     {
         using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
-        Town(777);
+        StartInTown(gold: 777);
         OpenSettings();
         Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
         Assert.Equal(5, PropsManager.HP_BUFF.iCurStack);
@@ -171,7 +162,7 @@ public class StoreTests : GameTest
     public void AnEmptyOrUnknownCodeGrantsNothing()
     {
         using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
-        Town(777);
+        StartInTown(gold: 777);
         OpenSettings();
         Click(850, 265, () => Drawn("输入内容不能为空"));
         Redeem("NOSUCHCODE", () => Drawn("无效兑换码"));
@@ -183,7 +174,7 @@ public class StoreTests : GameTest
     public void TheNoticeComesFromTheTableAndAboutFromTheChannel()
     {
         AndroidJavaObject.ChannelName = "104";   // a phone of the channel that shows 关于
-        Town(777);
+        StartInTown();
         OpenSettings();
         Click(420, 530, () => Drawn("新版本上线：妖神谷开放，快去挑战吧！"));   // 活动公告: the table's last row
         Click(100, 650, () => !DrawnLike("新版本上线") && Drawn("关于"));            // a click outside closes it
