@@ -50,7 +50,7 @@ public class PetTests : GameTest
     [Fact]
     public void PetsAreLevelledSentOutExchangedAndSaved()
     {
-        StartWithPets("20001,3,3,1|20003,10,0,1", "701,1,-1,0", 9000);  // 小虎 from the tutorial
+        StartWithPets("20001,3,3,1|20003,10,0,1", "701,1,-1,0", 9000);  // 小虎 bought (解锁)
         OpenPets();
         Assert.True(Drawn("休息中") && Drawn("未解锁") && Drawn("需要花费 1000"));
         host.Click(870, 660);                           // 出征
