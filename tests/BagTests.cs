@@ -223,13 +223,10 @@ public class BagTests : GameTest
         host.Click(75, 70);
         RunUntil(() => Drawn("攻击：70") && Drawn("生命：660"));
         host.Click(590, 300);
-        EngineLoop.MouseDown(0, 590, 300);
-        host.Frames(2);
-        Assert.True(Drawn("试穿装备无法换下!"));
-        EngineLoop.MouseUp(0, 590, 300);
-        host.Frames(20);
+        host.Frames(15);
         host.Click(590, 300);
         host.Frames(2);
+        Assert.True(Drawn("试穿装备无法换下!"));
         Assert.Equal("10002,10004,,10006", WornIds());
         host.Click(45, 45);
         host.Click(1242, 40);

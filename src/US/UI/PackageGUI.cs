@@ -1238,8 +1238,14 @@ public class PackageGUI : IGUI
                     }
                 }
                 //脱下装备到背包
-                else if (iClickEquip >= 2 && !selectedProp.isTryUse)
+                else if (iClickEquip >= 2)
                 {
+                    if (selectedProp.isTryUse)
+                    {
+                        Control.guiManager.OpenGUI(new TipsInfoGUI(1, 2, "试穿装备无法换下!"));
+                        break;
+                    }
+
                     Props prop = null;
                     EquipmentVisual equipVisual = Control.equipmentManager.UnloadEquipment((EEquipmentPos)iClickEquip, selectPlayer.iActorId, ref prop);
 
