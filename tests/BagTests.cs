@@ -130,6 +130,17 @@ public class BagTests : GameTest
     }
 
     [Fact]
+    public void AnOutfitRefusedForAFullBagCostsNothing()
+    {
+        StartInTown(props: string.Concat(Enumerable.Repeat("10002,1,0,1|", 57)) + Worn, gold: 6000);
+        host.Click(1040, 640);
+        RunUntil(() => Drawn("5000金币"));
+        host.Press("购买");
+        RunUntil(() => Drawn("背包已满，请及时清理"));
+        Assert.Equal(6000, PlayerManager.currRecord.iGold);
+    }
+
+    [Fact]
     public void ALockedRoleShowsItsStatsAndSkills()
     {
         StartInTown(props: Worn);

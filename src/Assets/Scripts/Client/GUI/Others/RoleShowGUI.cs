@@ -691,8 +691,10 @@ public class RoleShowGUI : IGUI
                     }
                     else
                     {
-                        Control.playerManager.ModifyMoney(-curStore.iMoney, false, true, "购买换装", 1);
-                        StoreGUI.BuyWupinById(curStore.id);
+                        if (StoreGUI.BuyWupinById(curStore.id))
+                        {
+                            Control.playerManager.ModifyMoney(-curStore.iMoney, false, true, "购买换装", 1);
+                        }
                         GUIEvent(1);
                     }
                 }
