@@ -28,6 +28,7 @@ public class DayLoginGUI : IGUI
 		this.guiRes = new GUIResource("DayLoginGUI", true, -1, -1);
 		this.gData.width = this.guiRes.width;
 		this.gData.height = this.guiRes.height;
+		SuccessGUI.GetCurrentAwardInfo();
 		this.loginData = SuccessGUI.loginsData;
 		this.cardRect = new Rect[5];
 		for (int i = 0; i < this.cardRect.Length; i++)

@@ -395,7 +395,7 @@ public class SuccessGUI : IGUI
                         }
                         
                     }
-                    loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
+                    if (loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
                     loginsData[i].icon = Resource.GetIcon(loginsData[i].strIcon.ToString(), 60, 60);
                     curLoginData = loginsData[i];
                 }
@@ -475,7 +475,7 @@ public class SuccessGUI : IGUI
                         }
 
                     }
-                    loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
+                    if (loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
                     loginsData[i].icon = Resource.GetIcon(loginsData[i].strIcon.ToString(), 60, 60);
                 }
             }
