@@ -130,6 +130,17 @@ public class BagTests : GameTest
     }
 
     [Fact]
+    public void AnOutfitRefusedForAFullBagCostsNothing()
+    {
+        StartInTown(props: string.Concat(Enumerable.Repeat("10002,1,0,1|", 57)) + Worn, gold: 6000);
+        host.Click(1040, 640);
+        RunUntil(() => Drawn("5000金币"));
+        host.Press("购买");
+        RunUntil(() => Drawn("背包已满，请及时清理"));
+        Assert.Equal(6000, PlayerManager.currRecord.iGold);
+    }
+
+    [Fact]
     public void ALockedRoleShowsItsStatsAndSkills()
     {
         StartInTown(props: Worn);
@@ -223,13 +234,10 @@ public class BagTests : GameTest
         host.Click(75, 70);
         RunUntil(() => Drawn("攻击：70") && Drawn("生命：660"));
         host.Click(590, 300);
-        EngineLoop.MouseDown(0, 590, 300);
-        host.Frames(2);
-        Assert.True(Drawn("试穿装备无法换下!"));
-        EngineLoop.MouseUp(0, 590, 300);
-        host.Frames(20);
+        host.Frames(15);
         host.Click(590, 300);
         host.Frames(2);
+        Assert.True(Drawn("试穿装备无法换下!"));
         Assert.Equal("10002,10004,,10006", WornIds());
         host.Click(45, 45);
         host.Click(1242, 40);
