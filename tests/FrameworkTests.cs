@@ -69,7 +69,7 @@ public class FrameworkTests : GameTest
         RunUntil(() => Drawn("输入内容不能为空"), 5);
         RunUntil(() => !Drawn("输入内容不能为空"), 60);
         Assert.True(Drawn("设 置"));
-        host.control.SendMessage("DeviceCallback", "0:exit:true");
+        host.Execute("key Escape", Console.Out);   // the phone's back key
         RunUntil(() => Drawn("确定要离开游戏?"), 5);
         host.Click(770, 455);
         Assert.True(EngineLoop.QuitRequested);

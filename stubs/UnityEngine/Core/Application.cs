@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Application, Time, Screen, SystemInfo, Debug, Random and
-// LayerMask of a desktop player whose frames the host runs (1/30 s each, 1280x720).
+// LayerMask of an Android player (the phone the game is built for) whose frames the host runs (1/30 s each, 1280x720).
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,7 @@ namespace UnityEngine
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel => levels.IndexOf(loadedLevelName);
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
 
