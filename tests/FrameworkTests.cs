@@ -73,6 +73,7 @@ public class FrameworkTests : GameTest
         RunUntil(() => Drawn("确定要离开游戏?"), 5);
         host.Click(770, 455);
         Assert.True(EngineLoop.QuitRequested);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]

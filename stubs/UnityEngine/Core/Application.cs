@@ -28,11 +28,8 @@ namespace UnityEngine
             return operation;
         }
 
-        public static void Quit()
-        {
-            EngineLoop.QuitRequested = true;
-            EngineLoop.Quit();
-        }
+        // As in Unity, the frame is finished first; OnApplicationQuit follows at its end.
+        public static void Quit() => EngineLoop.QuitRequested = true;
     }
 
     public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

@@ -86,6 +86,7 @@ namespace UnityEngine
                 if (load.frame <= Time.frameCount) { loads.Remove(load); LoadLevel(load.name, load.operation); }
             objects.RemoveAll(go => go.destroyed);
             components.RemoveAll(c => c.destroyed);
+            if (QuitRequested) Quit();
         }
 
         public static void MouseDown(int button, float x, float y) => Queue(EventType.MouseDown, button, x, y);
