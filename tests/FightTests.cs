@@ -55,7 +55,7 @@ public class FightTests : GameTest
     [Fact]
     public void JoystickMovesThePlayerAndTheCameraFollowsButNotWhenRooted()
     {
-        StartFight();
+        StartFight(inTown: () => { Stick(0, 100, 10); Assert.False(Control.guiManager.IsHaveOpenGUI()); });  // let go over 药店
         Vector3 start = Me.Transform.position, camera = Camera.main.transform.position;
         Stick(0, -100, 20);
         Vector3 moved = Me.Transform.position - start;

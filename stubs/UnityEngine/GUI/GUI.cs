@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): GUI, immediate-mode controls. Nothing is rendered: in the Repaint
-// pass every control is written to GUIRecorder with its screen rect; a Button fires on a MouseUp inside it.
+// pass every control is written to GUIRecorder with its screen rect; a Button fires on a MouseUp inside it when
+// the press began inside it too.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,7 @@ namespace UnityEngine
     {
         static readonly Stack<Vector2> groups = new Stack<Vector2>();
         static int textFieldId, keyboardTextField = -1;
+        static Vector2 pressed;
 
         public static Color color { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
@@ -22,6 +24,7 @@ namespace UnityEngine
             enabled = true;
             groups.Clear();
             textFieldId = 0;
+            if (Event.current?.type == EventType.MouseDown) pressed = Event.current.mousePosition;
         }
 
         internal static Vector2 Unclip(Vector2 p) => groups.Count > 0 ? p + groups.Peek() : p;
@@ -59,7 +62,7 @@ namespace UnityEngine
         static bool Button(Rect position, string text, Texture image, GUIStyle style)
         {
             Record("Button", position, text, image, style);
-            if (!Hit(position, EventType.MouseUp)) return false;
+            if (!Hit(position, EventType.MouseUp) || !ScreenRect(position).Contains(pressed)) return false;
             Event.current.Use();
             return true;
         }
