@@ -92,7 +92,7 @@ public class FightTests : GameTest
         TapUntil(1015, 645, () => Me.CurrState == EStatus.EAttack);
         host.Frames(15);
         Assert.True(Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => now < was).All(hit => hit));
-        Assert.True(DrawnTexture("zd_lianji_di"));  // the combo counter
+        RunUntil(() => DrawnTexture("zd_lianji_di"), 20);  // the combo counter, once it has slid in from the right
         Func<string> icon = () => GUIRecorder.Records.Last(r => r.Rect == new Rect(970, 600, 90, 90) && r.Texture != "zd_jineng_kuang").Texture;
         Assert.Equal("", icon());
         RunUntil(() => Me.CurrState != EStatus.EAttack, 60);
@@ -175,12 +175,15 @@ public class FightTests : GameTest
         RunUntil(() => Vector3.Distance(born, monster.Transform.position) > 1, 300);  // alone, it wanders about
         Assert.InRange(Vector3.Distance(born, monster.Transform.position), 1, 4);
         Assert.Equal(500, Me.CurrHp);
+        Func<float> hpBar = () => GUIRecorder.Records.Last(r => r.Texture == "zd_xuetiao").Rect.width;
+        Assert.Equal(260, hpBar());
 
         Stick(100, 0, 30);  // away to the right: the pet follows
         RunUntil(() => Vector3.Distance(pet.Transform.position, Me.Transform.position) < 3, 150);
 
         Stick(-60, -100, 35);  // towards the monsters: they come and strike, the pet fights them
         RunUntil(() => Me.CurrHp < 500, 600);
+        Assert.Equal(260f * Me.CurrHp / 500, hpBar(), 1);  // the HP bar shrinks
         RunUntil(() => Monsters.Any(m => m.CurrHp < m.MaxHp), 600);
 
         Func<string> ai = () => GUIRecorder.Records.Last(r => r.Rect == new Rect(140, 250, 72, 28) && r.Kind == "Label").Text;

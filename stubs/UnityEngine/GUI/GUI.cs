@@ -1,13 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine): GUI, immediate-mode controls. Nothing is rendered: in the Repaint
 // pass every control is written to GUIRecorder with its screen rect; a Button fires on a MouseUp inside it when
-// the press began inside it too.
+// the press began inside it too. A group moves what is drawn inside it, and the record keeps only the part inside
+// the group's rect, as the screen shows it.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class GUI
     {
-        static readonly Stack<Vector2> groups = new Stack<Vector2>();
+        static readonly Stack<(Vector2 origin, Rect clip)> groups = new Stack<(Vector2, Rect)>();
         static int textFieldId, keyboardTextField = -1;
         static Vector2 pressed;
 
@@ -27,7 +28,16 @@ namespace UnityEngine
             if (Event.current?.type == EventType.MouseDown) pressed = Event.current.mousePosition;
         }
 
-        internal static Vector2 Unclip(Vector2 p) => groups.Count > 0 ? p + groups.Peek() : p;
+        internal static Vector2 Unclip(Vector2 p) => groups.Count > 0 ? p + groups.Peek().origin : p;
+
+        // The part of a rect that the groups leave visible (in the innermost group's coordinates).
+        static Rect Clip(Rect r)
+        {
+            if (groups.Count == 0) return r;
+            Rect c = groups.Peek().clip;
+            float x = Mathf.Max(r.x, c.x), y = Mathf.Max(r.y, c.y);
+            return new Rect(x, y, Mathf.Min(r.xMax, c.xMax) - x, Mathf.Min(r.yMax, c.yMax) - y);
+        }
 
         // The rect on the screen: group offsets, then GUI.matrix (the bounds of the four corners).
         static Rect ScreenRect(Rect r)
@@ -45,9 +55,10 @@ namespace UnityEngine
 
         static void Record(string kind, Rect position, string text, Texture image, GUIStyle style)
         {
-            if (!Repainting) return;
+            Rect visible = Clip(position);
+            if (!Repainting || visible.width < 0 || visible.height < 0) return;
             string texture = image != null ? image.name : style?.normal.background?.name;
-            GUIRecorder.Records.Add(new GUIRecord { Kind = kind, Rect = ScreenRect(position), Text = text, Texture = texture, Enabled = enabled });
+            GUIRecorder.Records.Add(new GUIRecord { Kind = kind, Rect = ScreenRect(visible), Text = text, Texture = texture, Enabled = enabled });
         }
 
         static bool Hit(Rect position, EventType type)
@@ -88,7 +99,11 @@ namespace UnityEngine
             return text;
         }
 
-        public static void BeginGroup(Rect position) => groups.Push(Unclip(new Vector2(position.x, position.y)));
+        public static void BeginGroup(Rect position)
+        {
+            Rect clip = Clip(position);
+            groups.Push((Unclip(new Vector2(position.x, position.y)), new Rect(clip.x - position.x, clip.y - position.y, clip.width, clip.height)));
+        }
 
         public static void BeginGroup(Rect position, string text)
         {
