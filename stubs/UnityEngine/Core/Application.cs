@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Application, Time, Screen, SystemInfo, Debug, Random and
-// LayerMask of a desktop player whose frames the host runs (1/30 s each, 1280x720).
+// LayerMask of an Android player (the phone the game is built for) whose frames the host runs (1/30 s each, 1280x720).
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,7 @@ namespace UnityEngine
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel => levels.IndexOf(loadedLevelName);
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
 
@@ -28,11 +28,8 @@ namespace UnityEngine
             return operation;
         }
 
-        public static void Quit()
-        {
-            EngineLoop.QuitRequested = true;
-            EngineLoop.Quit();
-        }
+        // As in Unity, the frame is finished first; OnApplicationQuit follows at its end.
+        public static void Quit() => EngineLoop.QuitRequested = true;
     }
 
     public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
