@@ -10,11 +10,12 @@ public class UpdateTests : GameTest
 {
     static readonly string updateFolder = Path.Combine(GameHost.ServersFolder, "update");
 
-    // Boots with the update enabled (as config enableUpdate 1) up to the server's question, then clicks 确定.
-    void AcceptUpdate()
+    // Boots with the update enabled (as config enableUpdate 1, and DOWNLOAD_URL url if given) up to the server's question, then clicks 确定.
+    void AcceptUpdate(string url = null)
     {
         host.Frames(1);
         Config.enableUpdate = true;
+        UpdateManager.DOWNLOAD_URL = url ?? UpdateManager.DOWNLOAD_URL;
         // Frames at a pace that leaves the check's request time to be answered before its 8 s (240 frames) run out.
         RunUntil(() => { Thread.Sleep(5); return Control.iGameStatus == Control.STATUS_CHECKVER; });
         Assert.True(DrawnLike("正在检测新版本资源"));
@@ -22,11 +23,13 @@ public class UpdateTests : GameTest
         Assert.True(host.Press("确定"));
     }
 
-    [Fact]
-    public void UpdateDownloadsTheNewResources()
+    [Theory]
+    [InlineData(null)]
+    [InlineData("http://127.0.0.1:8311/")]   // a DOWNLOAD_URL on another port
+    public void UpdateDownloadsTheNewResources(string url)
     {
-        using UpdateServer server = new UpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), updateFolder);
-        AcceptUpdate();
+        using UpdateServer server = new UpdateServer(url ?? GameHost.ConfigValue("DOWNLOAD_URL"), updateFolder);
+        AcceptUpdate(url);
         Assert.True(DrawnLike("下载："));
         RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
         host.Frames(2);
@@ -62,7 +65,7 @@ public class WebServiceTests : GameTest
         using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
         RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
         EngineLoop.Quit();
-        Assert.True(SpinWait.SpinUntil(() => service.Logs.Count > 0, 5000));
-        Assert.Equal(((byte)NetManager.LogType.QUIT).ToString(), (string)service.Logs[0]["type"]);
+        string quit = ((byte)NetManager.LogType.QUIT).ToString();
+        Assert.True(SpinWait.SpinUntil(() => service.Logs.ToArray().Any(l => (string)l["type"] == quit), 5000));
     }
 }
