@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Servers;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,9 @@ public abstract class GameTest : IDisposable
         }
         RunUntil(() => Control.iGameStatus == Control.STATUS_GAMELOOP && SceneManager.sceneData.iSceneID == 2001 && DrawnTexture("zd_touxiangkuang"));
     }
+
+    // The web service on the config's URL, with its records in the data folder (as the host starts it).
+    protected WebService StartWebService() => new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"), Path.Combine(saveDir, "webservice.txt"));
 
     // A record as an earlier run saved it.
     protected void SaveRecord(string roles, string props)

@@ -145,7 +145,7 @@ public class StoreTests : GameTest
     [Fact]
     public void ACodeGrantsItsRewardsAndTheTogglesAreSaved()
     {
-        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
         Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
@@ -159,9 +159,26 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void ACodeRedeemedInOneRunIsRefusedInTheNext()
+    {
+        using (WebService service = StartWebService())
+        {
+            StartInTown(gold: 777);
+            OpenSettings();
+            Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
+        }
+        Restart();
+        using WebService again = StartWebService();
+        StartInTown(gold: 777);
+        OpenSettings();
+        Redeem("XINSHOU888", () => Drawn("该兑换码未激活或已被使用"));
+        Assert.Equal(777, Gold);
+    }
+
+    [Fact]
     public void AnEmptyOrUnknownCodeGrantsNothing()
     {
-        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
         Click(850, 265, () => Drawn("输入内容不能为空"));

@@ -62,7 +62,7 @@ public class WebServiceTests : GameTest
     [Fact]
     public void QuitLogReachesTheLogService()
     {
-        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        using WebService service = StartWebService();
         RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
         EngineLoop.Quit();
         string quit = ((byte)NetManager.LogType.QUIT).ToString();
