@@ -108,6 +108,13 @@ public class GameHost
         return string.Join("\n", GUIRecorder.Records.Select(r => r.ToString()));
     }
 
+    // The AudioSources that are playing, one a line: clip name, volume, loop or once.
+    public string Audio()
+    {
+        return string.Join("\n", UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(s => s.isPlaying)
+            .Select(s => string.Format(CultureInfo.InvariantCulture, "\"{0}\" volume {1} {2}", s.clip.name, s.volume, s.loop ? "loop" : "once")));
+    }
+
     // One command a line; returns false to stop.
     public bool Execute(string line, TextWriter output)
     {
@@ -131,6 +138,8 @@ public class GameHost
             case "pause": EngineLoop.Pause(true); Frames(1); break;
             case "resume": EngineLoop.Pause(false); Frames(1); break;
             case "screen": output.WriteLine(Screen()); break;
+            case "audio": output.WriteLine(Audio()); break;
+            case "channel": AndroidJavaObject.ChannelName = w[1]; break;
             case "status": output.WriteLine("status " + Control.iGameStatus); break;
             case "quit": EngineLoop.Quit(); return false;
             default: output.WriteLine("unknown command: " + w[0]); break;

@@ -155,6 +155,7 @@ public class StoreTests : GameTest
         host.Click(750, 430);
         Assert.Equal(music ? 0 : 1, PlayerPrefs.GetInt("music"));
         Assert.Equal(sound ? 0 : 1, PlayerPrefs.GetInt("soundeffect"));
+        Assert.Contains("\"bg/zhucheng\" volume 0 ", host.Audio());   // 音乐 off mutes the town's music at once
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -190,7 +191,7 @@ public class StoreTests : GameTest
     [Fact]
     public void TheNoticeComesFromTheTableAndAboutFromTheChannel()
     {
-        AndroidJavaObject.ChannelName = "104";   // a phone of the channel that shows 关于
+        host.Execute("channel 104", TextWriter.Null);   // a phone of the channel that shows 关于
         StartInTown();
         OpenSettings();
         Click(420, 530, () => Drawn("新版本上线：妖神谷开放，快去挑战吧！"));   // 活动公告: the table's last row

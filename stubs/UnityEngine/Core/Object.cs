@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Object, the base of every engine object, with Unity's
 // null semantics (a destroyed object is == null and false), Destroy, Instantiate and the scene searches.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -65,15 +67,19 @@ namespace UnityEngine
         internal Object Copy() => (Object)MemberwiseClone();
 
         // The first live component (or object) of that type on an active object of the scene.
-        public static Object FindObjectOfType(Type type)
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+
+        // Every live component (or object) of that type on the active objects of the scene.
+        public static Object[] FindObjectsOfType(Type type)
         {
+            List<Object> found = new List<Object>();
             foreach (GameObject go in EngineLoop.objects.ToArray())
             {
                 if (!go || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) return go;
-                foreach (Component c in go.components) if (c && type.IsInstanceOfType(c)) return c;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                foreach (Component c in go.components) if (c && type.IsInstanceOfType(c)) found.Add(c);
             }
-            return null;
+            return found.ToArray();
         }
     }
 }
