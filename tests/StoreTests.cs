@@ -145,7 +145,7 @@ public class StoreTests : GameTest
     [Fact]
     public void ACodeGrantsItsRewardsAndTheTogglesAreSaved()
     {
-        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
         Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
@@ -155,13 +155,31 @@ public class StoreTests : GameTest
         host.Click(750, 430);
         Assert.Equal(music ? 0 : 1, PlayerPrefs.GetInt("music"));
         Assert.Equal(sound ? 0 : 1, PlayerPrefs.GetInt("soundeffect"));
+        Assert.Contains("\"bg/zhucheng\" volume 0 ", host.Audio());   // 音乐 off mutes the town's music at once
         Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void ACodeRedeemedInOneRunIsRefusedInTheNext()
+    {
+        using (WebService service = StartWebService())
+        {
+            StartInTown(gold: 777);
+            OpenSettings();
+            Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
+        }
+        Restart();
+        using WebService again = StartWebService();
+        StartInTown(gold: 777);
+        OpenSettings();
+        Redeem("XINSHOU888", () => Drawn("该兑换码未激活或已被使用"));
+        Assert.Equal(777, Gold);
     }
 
     [Fact]
     public void AnEmptyOrUnknownCodeGrantsNothing()
     {
-        using WebService service = new WebService(GameHost.ConfigValue("NET_URL"), Path.Combine(GameHost.ServersFolder, "codes.txt"));
+        using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
         Click(850, 265, () => Drawn("输入内容不能为空"));
@@ -173,7 +191,7 @@ public class StoreTests : GameTest
     [Fact]
     public void TheNoticeComesFromTheTableAndAboutFromTheChannel()
     {
-        AndroidJavaObject.ChannelName = "104";   // a phone of the channel that shows 关于
+        host.Execute("channel 104", TextWriter.Null);   // a phone of the channel that shows 关于
         StartInTown();
         OpenSettings();
         Click(420, 530, () => Drawn("新版本上线：妖神谷开放，快去挑战吧！"));   // 活动公告: the table's last row
