@@ -90,8 +90,9 @@ public class FightTests : GameTest
         RunUntil(() => Me.CurrState != EStatus.EAttack && Monsters.All(m => Vector3.Distance(m.Transform.position, Me.Transform.position) < 2.5f), 120);
         int[] before = Monsters.Select(m => m.CurrHp).ToArray();
         TapUntil(1015, 645, () => Me.CurrState == EStatus.EAttack);
+        RunUntil(() => Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => now < was).All(hit => hit), 15);
+        Assert.All(Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => was - now), hurt => Assert.InRange(hurt, 52, 96));  // 47.5 × (1 + the skill range 0.1-0.3, crit 0.5-1)
         host.Frames(15);
-        Assert.True(Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => now < was).All(hit => hit));
         Assert.True(DrawnTexture("zd_lianji_di"));  // the combo counter
         Func<string> icon = () => GUIRecorder.Records.Last(r => r.Rect == new Rect(970, 600, 90, 90) && r.Texture != "zd_jineng_kuang").Texture;
         Assert.Equal("", icon());

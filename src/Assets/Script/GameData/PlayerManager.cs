@@ -780,6 +780,10 @@ public class PlayerManager
                 pl.fBaseMaxHurtRange = data.fBaseMaxHurtRange;
                 pl.fBaseMinCritHurtRange = data.fBaseMinCritHurtRange;
                 pl.fBaseMaxCritHurtRange = data.fBaseMaxCritHurtRange;
+                pl.fBaseSkMinHurtRange = data.fBaseSkMinHurtRange;
+                pl.fBaseSkMaxHurtRange = data.fBaseSkMaxHurtRange;
+                pl.fBaseSkMinCritHurtRange = data.fBaseSkMinCritHurtRange;
+                pl.fBaseSkMaxCritHurtRange = data.fBaseSkMaxCritHurtRange;
                 pl.iUpdateExperience = data.iUpdateExperience;
 
                 break;
