@@ -73,6 +73,25 @@ public class FightTests : GameTest
     }
 
     [Fact]
+    public void AClickOnTheGroundWalksThePlayerThereButNotOnAHudButtonOrWhenRooted()
+    {
+        PlayerPrefs.SetString("pet_state", "701,1,0,1");
+        StartFight();
+        host.Click(800, 600);  // the ground 4 m to the right
+        RunUntil(() => Me.Transform.position.x > 3.9f, 60);
+        Vector3 at = Me.Transform.position;
+        host.Click(176, 264);  // the pet's 勇敢/胆小 label on the HUD
+        host.Frames(10);
+        Assert.Equal(0, PetGUI.allPet.Single(p => p.iGuid == 701).bCurrAiType);
+        Assert.True(Vector3.Distance(at, Me.Transform.position) < 0.01f);
+        Me.SetMechanic(true, Mechanic.MECHANIC_DINGSHEN);
+        host.Click(500, 650);
+        host.Frames(10);
+        Assert.True(Vector3.Distance(at, Me.Transform.position) < 0.01f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AttackAndSkillButtonsHitTheMonsterAndCoolDown()
     {
         StartFight();

@@ -176,6 +176,15 @@ public class PlayerState : MilitaryState
 				Control.sceneManager.isHasRay = false;
 				return;
 			}
+			if (Control.sceneManager.isHasRay && !Control.inputManager.GetMouseButtonUp(0))	// 点击地面: 下一帧, 界面按钮已处理过这次点击
+			{
+				Control.sceneManager.isHasRay = false;
+				if (!SceneManager.isTouchGUIButton && isCanMechanicMove && stateMachine.IsCanMoveInCurrState())
+				{
+					targetLocation = Control.sceneManager.hit.point;
+					TouchMove();
+				}
+			}
 		}
         else if (isCanMechanicMove && stateMachine.IsCanMoveInCurrState())
         {

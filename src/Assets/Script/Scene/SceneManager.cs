@@ -113,6 +113,7 @@ public class SceneManager : MonoBehaviour
 
         if (Control.inputManager.GetMouseButtonDown(0))         // 判断鼠标按下的所在区域
         {
+            isTouchGUIButton = false;
             if (this.CheckTouchZone())
             {
                 return;
