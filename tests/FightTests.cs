@@ -317,6 +317,7 @@ public class FightTests : GameTest
         host.Press("取消");
         RunUntil(() => Drawn("通关失败"), 10);
         Assert.True(DrawnLike("十分可惜"));
+        Assert.Contains(GUIRecorder.Records, r => r.Texture == "sb_di" && Mathf.Abs(r.Rect.x + r.Rect.width / 2 - 640) < 3 && Mathf.Abs(r.Rect.y + r.Rect.height / 2 - 360) < 3);  // centred
         Assert.Empty(EngineLoop.Errors);
     }
 
