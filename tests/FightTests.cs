@@ -73,6 +73,25 @@ public class FightTests : GameTest
     }
 
     [Fact]
+    public void AClickOnTheGroundWalksThePlayerThereButNotOnAHudButtonOrWhenRooted()
+    {
+        PlayerPrefs.SetString("pet_state", "701,1,0,1");
+        StartFight();
+        host.Click(800, 600);  // the ground 4 m to the right
+        RunUntil(() => Me.Transform.position.x > 3.9f, 60);
+        Vector3 at = Me.Transform.position;
+        host.Click(176, 264);  // the pet's 勇敢/胆小 label on the HUD
+        host.Frames(10);
+        Assert.Equal(0, PetGUI.allPet.Single(p => p.iGuid == 701).bCurrAiType);
+        Assert.True(Vector3.Distance(at, Me.Transform.position) < 0.01f);
+        Me.SetMechanic(true, Mechanic.MECHANIC_DINGSHEN);
+        host.Click(500, 650);
+        host.Frames(10);
+        Assert.True(Vector3.Distance(at, Me.Transform.position) < 0.01f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AttackAndSkillButtonsHitTheMonsterAndCoolDown()
     {
         StartFight();
@@ -90,8 +109,9 @@ public class FightTests : GameTest
         RunUntil(() => Me.CurrState != EStatus.EAttack && Monsters.All(m => Vector3.Distance(m.Transform.position, Me.Transform.position) < 2.5f), 120);
         int[] before = Monsters.Select(m => m.CurrHp).ToArray();
         TapUntil(1015, 645, () => Me.CurrState == EStatus.EAttack);
+        RunUntil(() => Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => now < was).All(hit => hit), 15);
+        Assert.All(Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => was - now), hurt => Assert.InRange(hurt, 52, 96));  // 47.5 × (1 + the skill range 0.1-0.3, crit 0.5-1)
         host.Frames(15);
-        Assert.True(Monsters.Select(m => m.CurrHp).Zip(before, (now, was) => now < was).All(hit => hit));
         RunUntil(() => DrawnTexture("zd_lianji_di"), 20);  // the combo counter, once it has slid in from the right
         Func<string> icon = () => GUIRecorder.Records.Last(r => r.Rect == new Rect(970, 600, 90, 90) && r.Texture != "zd_jineng_kuang").Texture;
         Assert.Equal("", icon());
@@ -300,6 +320,7 @@ public class FightTests : GameTest
         host.Press("取消");
         RunUntil(() => Drawn("通关失败"), 10);
         Assert.True(DrawnLike("十分可惜"));
+        Assert.Contains(GUIRecorder.Records, r => r.Texture == "sb_di" && Mathf.Abs(r.Rect.x + r.Rect.width / 2 - 640) < 3 && Mathf.Abs(r.Rect.y + r.Rect.height / 2 - 360) < 3);  // centred
         Assert.Empty(EngineLoop.Errors);
     }
 
