@@ -67,6 +67,36 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void TheFreeRowIsClaimedOnceAlsoAfterARestart()
+    {
+        StartInTown(gold: 777);
+        OpenStore();
+        Click(760, 555, () => Drawn("恭喜获得免费血药x2"));
+        Click(760, 555, () => Drawn("0金币"));              // now a grey button
+        Assert.Equal(5, PropsManager.HP_BUFF.iCurStack);
+        Click(55, 45, () => !DrawnTexture("sc_beijing"));
+        Restart();
+        StartInTown(gold: 777);
+        OpenStore();
+        Click(760, 555, () => Drawn("0金币"));
+        Assert.Equal(3, PropsManager.HP_BUFF.iCurStack);
+        Assert.Equal(777, Gold);
+    }
+
+    // The stamina "+" and the gold "+" open the second or the third tab, as the screen they are on has it.
+    [Fact]
+    public void TheStaminaAndGoldTabsBothSellStaminaAndGold()
+    {
+        StartInTown(gold: 777);
+        OpenStore();
+        Click(498, 44, () => Drawn("双倍经验"));           // the store's stamina "+": the third tab
+        Click(200, 555, () => Drawn("50/50"));             // 体力20点 200金币
+        Assert.Equal(577, Gold);
+        Assert.True(Drawn("6元"));                         // 金币x10000
+        Click(758, 44, () => !Drawn("双倍经验") && Drawn("体力20点") && Drawn("6元"));   // the gold "+": the second tab
+    }
+
+    [Fact]
     public void PayingMoneyWaitsForTheBillingThatFailsAndGrantsNothing()
     {
         StartInTown(gold: 3000);
