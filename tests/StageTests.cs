@@ -135,6 +135,25 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void BoughtCardsGiveTheGoldTheyRead()
+    {
+        StartInTown(crossings: "2101,3|2102,3|2201,-1");
+        OpenMap();
+        host.Click(50, 360);    // chapter 1
+        host.Frames(1);
+        host.Click(320, 360);   // 1-1
+        EnterStage(2101);
+        Fight(() => SceneManager.hadFinishFuben);
+        RunUntil(() => Drawn("返回"));
+        RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(DropState)) == null);
+        int gold = PlayerManager.currRecord.iGold + (int)GUIRecorder.Records.Where(r => r.Text != null && r.Text.EndsWith("万金币")).Sum(r => float.Parse(r.Text.Replace("万金币", "")) * 10000);
+        AndroidJavaObject.PayResult = "ok";
+        host.Click(510, 560);   // 购买全部奖励 2元
+        RunUntil(() => Drawn("1000金币") || Drawn("2000金币"));
+        Assert.Equal(gold + (Drawn("1000金币") ? 1000 : 2000), PlayerManager.currRecord.iGold);   // the four cards as they read, and the fifth
+    }
+
+    [Fact]
     public void TheStarsComeFromTheFastestTimeBracketReached()
     {
         StartInTown();
