@@ -73,6 +73,23 @@ public class FightTests : GameTest
     }
 
     [Fact]
+    public void IceRootsTheMonsterItHitsUntilItThaws()
+    {
+        PlayerPrefs.SetString("skill_state", "101005,0,0,101");   // 冰封 learned
+        StartFight();
+        Stick(0, -100, 35);
+        RunUntil(() => Vector3.Distance(Nearest.Transform.position, Me.Transform.position) < 2.5f, 300);
+        MonsterState frozen = null;
+        TapUntil(1220, 320, () => (frozen = Monsters.FirstOrDefault(m => m.CurMechanic == Mechanic.MECHANIC_DINGSHEN)) != null);
+        RunUntil(() => frozen.CurrState != EStatus.EHit, 30);
+        Vector3 at = frozen.Transform.position;
+        Stick(0, 100, 25);                     // the player walks away; the frozen 山妖 stays
+        Assert.Equal(at, frozen.Transform.position);
+        RunUntil(() => frozen.Transform.position != at, 120);   // thawed, it follows
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AttackAndSkillButtonsHitTheMonsterAndCoolDown()
     {
         StartFight();
