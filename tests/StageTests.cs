@@ -148,7 +148,7 @@ public class StageTests : GameTest
         RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(DropState)) == null);
         int gold = PlayerManager.currRecord.iGold + (int)GUIRecorder.Records.Where(r => r.Text != null && r.Text.EndsWith("万金币")).Sum(r => float.Parse(r.Text.Replace("万金币", "")) * 10000);
         AndroidJavaObject.PayResult = "ok";
-        host.Click(510, 560);   // 购买全部奖励 2元
+        host.Click(510, 560);   // 购买全部奖励, paid
         RunUntil(() => Drawn("1000金币") || Drawn("2000金币"));
         Assert.Equal(gold + (Drawn("1000金币") ? 1000 : 2000), PlayerManager.currRecord.iGold);   // the four cards as they read, and the fifth
     }
