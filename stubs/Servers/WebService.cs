@@ -48,7 +48,7 @@ namespace Servers
                     case "/get_award/": answer = Award(player, true); break;
                     case "/verify_award/": answer = Award(player, false); break;
                     case "/send_log/":
-                        if (kwargs != null) { Logs.Add(kwargs); Keep("log", kwargs.ToJsonString(plain)); Console.Error.WriteLine("log " + kwargs.ToJsonString(plain)); }
+                        if (kwargs != null) { Logs.Add(kwargs); string record = kwargs.ToJsonString(plain); Keep("log", record); Console.Error.WriteLine("log " + record); }
                         answer = Result(kwargs == null ? -1 : 0);
                         break;
                     default: response.StatusCode = 404; return;
