@@ -86,6 +86,21 @@ public class GameHost
         Frames(1);
     }
 
+    // Presses the mouse at (x1, y1), moves it to (x2, y2) over ten frames and releases it there.
+    public void Drag(float x1, float y1, float x2, float y2)
+    {
+        EngineLoop.MouseMove(x1, y1);
+        EngineLoop.MouseDown(0, x1, y1);
+        Frames(1);
+        for (int i = 1; i <= 10; i++)
+        {
+            EngineLoop.MouseMove(x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10);
+            Frames(1);
+        }
+        EngineLoop.MouseUp(0, x2, y2);
+        Frames(1);
+    }
+
     public void Touch(float x, float y)
     {
         EngineLoop.TouchBegin(0, x, y);
@@ -127,6 +142,7 @@ public class GameHost
             case "wait": Frames((int)(f(1) * 30)); break;
             case "click": Click(f(1), f(2)); break;
             case "press": if (!Press(line.Trim().Substring(6))) output.WriteLine("no button: " + line.Trim().Substring(6)); break;
+            case "drag": Drag(f(1), f(2), f(3), f(4)); break;
             case "touch": Touch(f(1), f(2)); break;
             case "touchdown": EngineLoop.TouchBegin((int)f(1), f(2), f(3)); Frames(1); break;
             case "touchmove": EngineLoop.TouchMove((int)f(1), f(2), f(3)); Frames(1); break;
