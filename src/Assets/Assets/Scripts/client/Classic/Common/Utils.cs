@@ -365,7 +365,7 @@ public static class Utils
 
         uint colorInt = ((uint)(byte)(clr.r * byte.MaxValue) << 24) | ((uint)(byte)(clr.g * byte.MaxValue) << 16) |
             ((uint)(byte)(clr.b * byte.MaxValue) << 8) | (byte)byte.MaxValue;
-        string iconHex = "#" + colorInt.ToString("x");
+        string iconHex = "#" + colorInt.ToString("x8");
         return iconHex;
     }
 
@@ -1100,6 +1100,7 @@ public static class Utils
                 }
                 else if (decay.iAffectLevel > curr.iAffectLevel)//衰减最大数据中的最大系数最为结果系数
                 {
+                    curr.iAffectLevel = decay.iAffectLevel;
                     curr.fMaxHPRatio = decay.fMaxHPRatio;
                     curr.fRecoveryHPRatio = decay.fRecoveryHPRatio;
                     curr.fRecoveryTimeRatio = decay.fRecoveryTimeRatio;
