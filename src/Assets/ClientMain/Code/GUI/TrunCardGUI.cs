@@ -181,8 +181,9 @@ public class TrunCardGUI : IGUI
 
     public void Free()
     {
-        if (null == allData)
+        if (null == allData || null == allData.fpData)
         {
+            allData = null;
             return;
         }
         foreach (FubenAward.Wuping iData in allData.fpData)
