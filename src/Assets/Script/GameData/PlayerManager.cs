@@ -248,7 +248,7 @@ public class PlayerManager
             return;
         }
 
-        while (CurrControlPlayer.iCurExperience >= CurrControlPlayer.iUpdateExperience)
+        while (CurrControlPlayer.iUpdateExperience > 0 && CurrControlPlayer.iCurExperience >= CurrControlPlayer.iUpdateExperience)
         {
             CurrControlPlayer.iCurExperience -= CurrControlPlayer.iUpdateExperience;
             CurrControlPlayer.Level += 1;
