@@ -164,10 +164,10 @@ public class BagTests : GameTest
         host.Click(490, 380);
         RunUntil(() => DrawnTexture("bb_beijing"));
         host.Click(45, 45);
-        host.Click(700, 380);
+        host.Click(640, 380);
         RunUntil(() => Control.guiManager.FindGUI(201) != null && DrawnLike("小虎"));
         host.Click(45, 45);
-        host.Click(910, 380);
+        host.Click(790, 380);
         RunUntil(() => Control.guiManager.FindGUI(254) != null && Drawn("装备碎片x10"));
         host.Click(55, 45);
         RunUntil(() => Drawn("温馨提示"));

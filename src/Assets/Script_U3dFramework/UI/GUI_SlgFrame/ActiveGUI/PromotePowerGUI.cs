@@ -136,9 +136,9 @@ public class PromotePowerGUI : IGUI
         for (int i = 0; i < picRect.Length; i++ )
         {
             picRect[i] = pic;
-            picRect[i].x += i * wupinSpace * fail.Count;
+            picRect[i].x += i * (guiRes.rects[6].width + wupinSpace);
             nameRect[i] = name;
-            nameRect[i].x += i * wupinSpace * fail.Count;
+            nameRect[i].x += i * (guiRes.rects[6].width + wupinSpace);
         }
     }
 
