@@ -305,7 +305,7 @@ public class ReliveGUI : IGUI
                     Control.guiManager.OpenGUI(new TipsInfoGUI(1, 2, "本次副本复活次数已使用完毕"));
                     Control.guiManager.OpenGUI(new FightFailGUI());
                 }
-                else
+                else if (curStore != null)
                 {
                     StoreGUI.BuyWupinById(curStore.id);
                 }
@@ -325,7 +325,8 @@ public class ReliveGUI : IGUI
                 Control.guiManager.CloseGUI();
                 break;
             case 8:
-                StoreGUI.BuyWupinById(curStore.id);
+                if (curStore != null)
+                    StoreGUI.BuyWupinById(curStore.id);
                 break;
             default:
                 break;
