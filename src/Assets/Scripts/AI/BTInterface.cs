@@ -213,7 +213,7 @@ public class BTInterface : IBTCallFunction
                 {
                     flag = obj.Wander(0, 10);
                 }
-                else if (node.parmV.Length > 2)
+                else if (node.parmV.Length > 1)
                 {
                     flag = obj.Wander((int)node.parmV[0], node.parmV[1]);
                 }
