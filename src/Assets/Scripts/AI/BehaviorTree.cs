@@ -70,7 +70,7 @@ public class BehaviorTree
         else if (node.type == EBehaviorNodeType.SelectWeight)
         {
             int totalWeight = node.weight;
-            int currWeight = UnityEngine.Random.Range(1, totalWeight);
+            int currWeight = UnityEngine.Random.Range(1, totalWeight + 1);
 
             for (int i = 0; i < nodes.Count; i++)
             {
