@@ -101,6 +101,7 @@ public  class MonsterManager
 							mon.iDieType = allModel[model].iDieType;
 							mon.iDieVisual = allModel[model].iDieVisual;
 							mon.fDieDist = allModel[model].fDieDist;
+							mon.fChaseSpeed = allModel[model].fChaseSpeed;
 						}
                         allMonster.Add(mon.iMonster, mon);
 					}
@@ -389,7 +390,8 @@ public  class MonsterManager
         req.skills[5] = baseMon.iSixSkill;
         req.skills[6] = baseMon.iSevSkill;
 
-        req.strAi = baseMon.strAiScript;
+        if (string.IsNullOrEmpty(mon.strAiScript))
+            req.strAi = baseMon.strAiScript;
 
         if (partiton != -1)
         {
