@@ -71,8 +71,11 @@ public class AttackStatus : BaseStatus
 
         if (!state.Controller.isGrounded)
         {
-            velocity.y += Physics.gravity.y * Time.deltaTime;
-            state.Controller.Move(velocity);
+            if (!can_move_ || !(state is PlayerState))
+            {
+                velocity.y += Physics.gravity.y * Time.deltaTime;
+                state.Controller.Move(velocity);
+            }
         }
         else
         {
