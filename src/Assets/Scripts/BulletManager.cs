@@ -260,7 +260,7 @@ public class BulletManager : MonoBehaviour
 				//先定义一条抛物线的起点，终点和最高点，起点始化为子弹目前所在的位置，终点为先前定义好的target_pos，最高点为两点距离的中点，竖直方向抬高height米，用以将bullet_path.height里面的值只在抛物线的最高点体现出来。保证只改变抛物线的形状，而不改变终点
 				Vector3 p1 = helper.entity.transform.position;
 				Vector3 p2 = helper.target_pos;
-				Vector3 p3 = new Vector3((p2.x - p1.x) * 0.5f + p1.x, helper.bullet.path.height * 2, (p2.z - p1.z) * 0.5f + p1.z);
+				Vector3 p3 = new Vector3((p2.x - p1.x) * 0.5f + p1.x, (p2.y - p1.y) * 0.5f + p1.y + helper.bullet.path.height * 2, (p2.z - p1.z) * 0.5f + p1.z);
 				helper.move_curve = new QuadBez(p1, p2, p3);
 				helper.fly_time = (p2 - p1).magnitude / helper.bullet.path.speed;
 			}
@@ -398,7 +398,7 @@ public class BulletManager : MonoBehaviour
 		{
 			if(bullet.collision.detecte_interval > 0)
 			{
-				if(bullet_helper.leave_count > 0 && Time.time - bullet_helper.last_collide_time >= bullet.collision.detecte_interval)
+				if((bullet_helper.leave_count > 0 || bullet.collision.max_detecte_count < 0) && Time.time - bullet_helper.last_collide_time >= bullet.collision.detecte_interval)
 				{
 					foreach(MilitaryState state in ActorManager.allActorScript.Values)
 					{
