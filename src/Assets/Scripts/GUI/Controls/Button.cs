@@ -145,8 +145,9 @@ public class Button {
 				}
 			}
 			if (touchEnd) {
+				bool wasClick = isClick;
 				isClick = false;
-				if(type == TYPE_CHOICE){
+				if(type == TYPE_CHOICE && wasClick){
 					status = ((status == STATUS_OPEN)? STATUS_CLOSE : STATUS_OPEN);
 				}
 			}
