@@ -82,7 +82,7 @@ public class DayLoginGUI : IGUI
 		GUI.DrawTexture(this.guiRes.rects[5], this.guiRes.images[5]);
 		for (int i = 0; i < this.cardRect.Length; i++)
 		{
-			if ((i < this.dayLogin - 1 && (this.dayLogin <= this.cardRect.Length || i < this.cardRect.Length - 1)) || (i == this.dayLogin - 1 && this.loginIsGet != -1))
+			if ((i < this.dayLogin - 1 && (this.dayLogin <= this.cardRect.Length || i < this.cardRect.Length - 1)) || ((i == this.dayLogin - 1 || this.dayLogin > this.cardRect.Length) && this.loginIsGet != -1))
 			{
 				GUI.DrawTexture(this.cardRect[i], this.guiRes.images[0x12]);
 				GUI.Button(new Rect(this.guiRes.rects[0x13].x + (float)this.guiRes.rects[0x3a].width * (float)i, this.guiRes.rects[0x13].y, this.guiRes.rects[0x13].width, this.guiRes.rects[0x13].height), "已领取", CommonStyle.buttonGrayStyle);
