@@ -178,7 +178,11 @@ public class StoreTests : GameTest
         using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
-        Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
+        host.Click(600, 265);
+        EngineLoop.TypeText("XINSHOU888");
+        host.Execute("key Return", TextWriter.Null);   // Enter submits like 兑换
+        RunUntil(() => { System.Threading.Thread.Sleep(2); return Gold == 1777 && !Drawn("服务器通信中.."); });
+        Assert.False(DrawnLike("新版本上线"));
         Assert.Equal(5, PropsManager.HP_BUFF.iCurStack);
         bool music = Config.GetIsMusic(), sound = Config.GetIsSoundEffect();
         host.Click(480, 430);

@@ -173,7 +173,7 @@ public class ExchangeGUI : IGUI
 		if (Event.current.keyCode == KeyCode.Return && Event.current.type == EventType.used)
 		{
 			this.isText = false;
-			this.GUIEvent(2);
+			this.GUIEvent(3);
 		}
 	}
 
