@@ -392,7 +392,7 @@ public class AthleticsMainGUI : IGUI
 
 		if(GUI.Button(guiRes.rects[19],"刷新",CommonStyle.buttonStyle1))
 		{
-			iPlayerRank -= 20;
+			iPlayerRank = Mathf.Max(0, iPlayerRank - 20);
 			HandleRobotInfo(iPlayerRank);
 		}
 		GUI.Label(guiRes.rects[20],string.Format("我的战力:{0}   我的排名：{1}",PlayerManager.TotalScore,iPlayerRank),CommonText.str30middleStyles[0]);
