@@ -32,20 +32,20 @@ public class StageTests : GameTest
     static bool At(GameObject actor, float x, float z) => Mathf.Abs(actor.transform.position.x - x) < 0.01f && Mathf.Abs(actor.transform.position.z - z) < 0.01f;
     static GameObject Event(int id) => Control.sceneManager.sceneEvents[id].gameObject;
     int Count(string texture) => GUIRecorder.Records.Count(r => r.Texture == texture);
-    string ChapterStars() => GUIRecorder.Records.Last(r => r.Rect == new Rect(878, 18, 100, 48)).Text;
+    string ChapterStars() => GUIRecorder.Records.Last(r => r.Rect == new Rect(880, 20, 100, 48)).Text;
 
     [Fact]
     public void TheMapPlacesTheStagesWithStarsPowerAndStamina()
     {
         StartInTown(crossings: "2101,3|2102,2|2201,-1");
         OpenMap();
-        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_yaoshengu" && r.Rect == new Rect(269, 309, 100, 100));
+        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_yaoshengu" && r.Rect == new Rect(270, 310, 100, 100));
         Assert.StartsWith("0/", ChapterStars());
         Assert.True(Drawn("第2章") && Drawn("40/50") && Drawn("推荐战力：300") && Drawn("妖神谷"));
         host.Click(50, 360);
         host.Frames(1);
-        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_qingshilin" && r.Rect == new Rect(269, 309, 100, 100));
-        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_qingshilin_2" && r.Rect == new Rect(717, 237, 100, 100));
+        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_qingshilin" && r.Rect == new Rect(270, 310, 100, 100));
+        Assert.Contains(GUIRecorder.Records, r => r.Texture == "icon_qingshilin_2" && r.Rect == new Rect(718, 238, 100, 100));
         Assert.StartsWith("5/", ChapterStars());
         Assert.True(Drawn("第1章") && Drawn("推荐战力：100") && !DrawnTexture("icon_yaoshengu"));
         Assert.Equal(6, Count("xgk_xingxing"));

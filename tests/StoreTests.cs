@@ -141,7 +141,7 @@ public class StoreTests : GameTest
         OpenLuckyStore();
         Click(360, 345, () => Drawn("金币不够") && DrawnTexture("sc_beijing"));   // and the store opens
         Click(55, 45, () => !DrawnTexture("sc_beijing"));
-        Click(810, 420, () => GUIRecorder.Records.Any(r => r.Texture == "xy_xuanzhong" && r.Rect.y == 398));  // pay with a ticket
+        Click(810, 420, () => GUIRecorder.Records.Any(r => r.Texture == "xy_xuanzhong" && r.Rect.y == 400));  // pay with a ticket
         Click(360, 345, () => PropsManager.Draw_Rolls.iCurStack == 0);
         RunUntil(() => DrawnLike("恭喜获得：铁剑"));
         Click(360, 345, () => Drawn("抽奖券不够"));

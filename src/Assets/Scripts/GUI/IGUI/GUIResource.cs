@@ -37,7 +37,7 @@ public class GUIResource
 			this.ox = (Screen.width-width)/2;
 			this.oy = (Screen.height-height)/2;
 		}
-		if(ox!=0 || oy!=0)//用于处理全屏界面
+		else if(ox!=0 || oy!=0)//用于处理全屏界面
 		{
 			this.ox = ox*scale_x;
 			this.oy = oy*scale_y;
