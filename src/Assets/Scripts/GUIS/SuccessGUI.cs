@@ -39,6 +39,8 @@ public class SuccessGUI : IGUI
     private static List<EverydayTaskData> tasksData;
     private static int[] currentHave;//任务类型值
     public static List<EveryLoginData> loginsData;
+    //读表时的原始登陆数据：奖励、内容、奖励解析值、图标
+    private static List<string[]> loginsOriginal;
     public static EveryLoginData curLoginData;
     private int dayLogin;//登录天数
     private int loginIsGet;//每天领取值
@@ -297,6 +299,7 @@ public class SuccessGUI : IGUI
     public static void LoadEverydayLoginGUI(ref string finish)
     {
         loginsData=new List<EveryLoginData>();
+        loginsOriginal=new List<string[]>();
         FileIO scfile = new FileIO("d", "ti_meitian_denlu.dat", true);
         if (scfile.CheckFile())
         {
@@ -315,6 +318,7 @@ public class SuccessGUI : IGUI
                     login.strAwardToValue = scfile.GetString();
                     login.strIcon=scfile.GetString();
                     loginsData.Add(login);
+                    loginsOriginal.Add(new string[] { login.strAward, login.strContent, login.strAwardToValue, login.strIcon });
                 }
             }
             catch (System.Exception e)
@@ -353,10 +357,10 @@ public class SuccessGUI : IGUI
                 if (loginsData[i].iDay == day)
                 {
                     //default和middle是这个样式：大于等于remDay显示的数据，默认取最后一条作为保存的值
-                    string[] strAward = loginsData[i].strAward.Split('|');
-                    string[] strContent = loginsData[i].strContent.Split('|');
-                    string[] strAwardToValue = loginsData[i].strAwardToValue.Split('|');
-                    string[] strIcon = loginsData[i].strIcon.Split('|');
+                    string[] strAward = loginsOriginal[i][0].Split('|');
+                    string[] strContent = loginsOriginal[i][1].Split('|');
+                    string[] strAwardToValue = loginsOriginal[i][2].Split('|');
+                    string[] strIcon = loginsOriginal[i][3].Split('|');
                     if (strAward.Length > 1)
                     {
                         if (remDay == loginsData[i].iDay && remDayIsFirst == -1)
@@ -395,17 +399,17 @@ public class SuccessGUI : IGUI
                         }
                         
                     }
-                    if (loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
+                    if (strAward.Length > 1 || loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
                     loginsData[i].icon = Resource.GetIcon(loginsData[i].strIcon.ToString(), 60, 60);
                     curLoginData = loginsData[i];
                 }
                 else
                 {
                     //default和middle是这个样式：如果当前天数大于等于已领取最大天数则显示默认数据
-                    string[] strAward = loginsData[i].strAward.Split('|');
-                    string[] strContent = loginsData[i].strContent.Split('|');
-                    string[] strAwardToValue = loginsData[i].strAwardToValue.Split('|');
-                    string[] strIcon = loginsData[i].strIcon.Split('|');
+                    string[] strAward = loginsOriginal[i][0].Split('|');
+                    string[] strContent = loginsOriginal[i][1].Split('|');
+                    string[] strAwardToValue = loginsOriginal[i][2].Split('|');
+                    string[] strIcon = loginsOriginal[i][3].Split('|');
                     if (strAward.Length > 1)
                     {
                         if (remDay == loginsData[i].iDay && remDayIsFirst == -1 && remDay<=day)
@@ -475,7 +479,7 @@ public class SuccessGUI : IGUI
                         }
 
                     }
-                    if (loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
+                    if (strAward.Length > 1 || loginsData[i].icon == null) loginsData[i].strIcon = Resource.GetResName(int.Parse(loginsData[i].strIcon));
                     loginsData[i].icon = Resource.GetIcon(loginsData[i].strIcon.ToString(), 60, 60);
                 }
             }
