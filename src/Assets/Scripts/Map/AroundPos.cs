@@ -83,7 +83,7 @@ public class AroundPos
                             {
                                 if (allRole[i] == roleScript.ActorId)
                                 {
-                                    angle += (i + 1) * (360 / ptCnt);
+                                    angle += i * (360 / ptCnt);
                                     findFlag = true;
                                     allPos[i] = angle;
                                     break;
