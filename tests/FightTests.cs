@@ -247,6 +247,8 @@ public class FightTests : GameTest
         Assert.Equal(600, role.iMaxHP);
         host.Frames(1);
         Assert.True(Drawn("Lv.<color=#805624ff>2</color>"));
+        Assert.DoesNotContain(GUIRecorder.Records, r => r.Text != null && r.Text.StartsWith(">"));
+        Assert.True(Drawn("获得经验20"));
         EngineLoop.Pause(true);
         Assert.Equal("101,2," + role.iCurExperience, PlayerPrefs.GetString("playerattr_state"));
 

@@ -409,7 +409,7 @@ public class MyTextView
                                         case 'E':
                                         case 'e'://<Attr Ennn>...</Attr> : This is a Button.And nnn is Button Event
                                             i++;                                            
-                                            if (content[i] == '>')
+                                            if (i >= length || content[i] == '>')
                                             {
                                                 i--;
                                             }
@@ -447,7 +447,7 @@ public class MyTextView
                                         case 'c':
                                             bool isPreDefineColor = false;
                                             i++;                           
-                                            if (content[i] == '>')
+                                            if (i >= length || content[i] == '>')
                                             {
                                                 i--;
                                             }
@@ -459,7 +459,7 @@ public class MyTextView
                                                     {
                                                         case 'B':
                                                         case 'b':
-                                                            if (content[i + 1] != '>')
+                                                            if (i + 1 >= length || content[i + 1] != '>')
                                                             {
                                                                 break;
                                                             }
@@ -469,7 +469,7 @@ public class MyTextView
                                                             break;
                                                         case 'C':
                                                         case 'c':
-                                                            if (content[i + 1] != '>')
+                                                            if (i + 1 >= length || content[i + 1] != '>')
                                                             {
                                                                 break;
                                                             }
@@ -589,6 +589,7 @@ public class MyTextView
                                             this.DoSetChar(content[j], attrStack[attrStack.Count - 1]);
                                         }
                                     }
+                                    i++;
                                 }
                                 else//未找到markup结束符
                                 {
@@ -668,7 +669,7 @@ public class MyTextView
                 if (charData[i].attrId != charData[i - 1].attrId || bToNewLine)
                 {
                     //当实际宽度超过设定宽度的时候，去掉最后一个字符，新建一个int,MyChar,MyStirng
-                    if (tempRealLen > fWidth && isFixedWidth)
+                    if (tempRealLen > fWidth && isFixedWidth && s.Length > 1)
                     {
                         i--;
                         s = s.Substring(0, s.Length - 1);
@@ -720,7 +721,7 @@ public class MyTextView
             }
 
             //设置最后一个字符串
-            if (iBeginPos != charData.Count - 1)
+            if (s.Length > 0)
             {
                 MyString tempStr = new MyString();
                 tempStr.txt = s;
@@ -737,7 +738,10 @@ public class MyTextView
                     tempMaxRowHeight = tempStr.height;
                 }
                 
-                fHeight += tempMaxRowHeight;
+                if (!isFixedHeight)
+                {
+                    fHeight += tempMaxRowHeight;
+                }
                 fRealHeight += tempMaxRowHeight;
                 
                 if (!isFixedWidth) {
