@@ -202,6 +202,8 @@ public class StoreTests : GameTest
             OpenSettings();
             Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."));
         }
+        Redeem("", () => Drawn("服务器错误") && !Drawn("服务器通信中.."));   // the field keeps the code; the service is gone
+        Assert.Equal(1777, Gold);
         Restart();
         using WebService again = StartWebService();
         StartInTown(gold: 777);

@@ -291,7 +291,8 @@ public class NetManager
         }
         catch (System.Exception ex)
         {
-            isReq = false;
+            req.iResult = -2;
+            netReqs.Enqueue(req);
 			Debug.LogError(ex.ToString());
         }
     }
