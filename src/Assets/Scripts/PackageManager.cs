@@ -182,7 +182,7 @@ public class PackageManager
             int loc = link[props];
             if (allPackageProps[loc] != null)
             {
-                Control.propsManager.ModifyBuffPropCount(allPackageProps[loc].iTempleteId, -allPackageProps[loc].iCurStack);
+                Control.propsManager.ModifyBuffPropCount(allPackageProps[loc].iTempleteId, -Math.Min(num, allPackageProps[loc].iCurStack));
 
                 allPackageProps[loc].iCurStack -= num;
                 if (allPackageProps[loc].iCurStack <= 0)
@@ -302,7 +302,7 @@ public class PackageManager
                     {
                         num = allPackageProps[i].iCurStack - allPackageProps[i].iMaxStack;
                         allPackageProps[i].iCurStack = allPackageProps[i].iMaxStack;
-                        Control.propsManager.ModifyBuffPropCount(template, num);
+                        Control.propsManager.ModifyBuffPropCount(template, hadNum);
                     }
                     else
                     {
