@@ -361,7 +361,7 @@ public class PropsManager
             case (int)BuffType.lp:
                 if (LP_BUFF.iCurStack <= 0)
                 {
-                    Control.guiManager.OpenGUI(new RelivePetGUI((int)ReliveType.lp, (PartnerState)state));
+                    Control.guiManager.OpenGUI(new RelivePetGUI((int)ReliveType.lp, state as PartnerState));
                     return true;
                 }
                 if ((state is PartnerState) && ((PartnerState)state).DisplayRevival())
