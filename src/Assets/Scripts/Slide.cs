@@ -128,7 +128,7 @@ public class Slide{
 		
 		
 		float scrollSize = m_rcTouchRect.height;
-		if(m_eSlideType == SlideType.UpDown){
+		if(m_eSlideType != SlideType.UpDown){
 			scrollSize = m_rcTouchRect.width;
 		}
 		if(m_fMaxLength > 0 && m_fSlidePos < scrollSize - m_fMaxLength){
@@ -292,9 +292,9 @@ public class Slide{
 	public static float Modf(float value, float mod){
         value = Mathf.Abs(value);
 		mod = Mathf.Abs(mod);
-		do{
+		while (value >= mod){
 			value -= mod;
-		}while (value >= mod);
+		}
 		return value;
 	}
 }
