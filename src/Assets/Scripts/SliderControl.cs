@@ -155,7 +155,7 @@ public class SliderControl {
 			isOutstrip = true;
 			s_fSpeed = 0;
 		}
-		else
+		else if(s_fSlideValue > 0)
 			isOutstrip = false;
 
 
@@ -173,6 +173,7 @@ public class SliderControl {
 			
 			isActiveTopEvent = false;
 			isActiveBottomEvent = false;
+			s_fCurOutStrip = 0;
 		}
 		
 		// 如果松开了
@@ -240,11 +241,14 @@ public class SliderControl {
 		if(s_iSliderType == 0){
 			if(!s_isDraging){
 				if(s_fSlideValue < 0 && s_fSlideValue < my_rect.height - s_fMaxLength){
+					if(s_fCurOutStrip <= 0)
+						s_fCurOutStrip = Mathf.Min(0, my_rect.height - s_fMaxLength) - s_fSlideValue;
 					s_fSlideValue += Time.deltaTime * 5 * s_fCurOutStrip;
 					if(s_fSlideValue >= my_rect.height - s_fMaxLength){
 						if(isOutstrip)
 							isActiveBottomEvent = false; 				// 激发对应事件
 						isOutstrip = false;
+						s_fCurOutStrip = 0;
 						s_fSlideValue = my_rect.height - s_fMaxLength;
 						s_fSpeed = 0;
 						s_fNeedCorrect = 0;
@@ -256,11 +260,14 @@ public class SliderControl {
 		else if(s_iSliderType == 1){
 			if(!s_isDraging){
 				if(s_fSlideValue < 0 && s_fSlideValue < my_rect.width - s_fMaxLength){
+					if(s_fCurOutStrip <= 0)
+						s_fCurOutStrip = Mathf.Min(0, my_rect.width - s_fMaxLength) - s_fSlideValue;
 					s_fSlideValue += Time.deltaTime * 5 * s_fCurOutStrip;
 					if(s_fSlideValue >= my_rect.width - s_fMaxLength){
 						if(isOutstrip)
 							isActiveBottomEvent = false; 				// 激发对应事件
 						isOutstrip = false;
+						s_fCurOutStrip = 0;
 						s_fSlideValue = my_rect.width - s_fMaxLength;
 						s_fSpeed = 0;
 						s_fNeedCorrect = 0;
@@ -272,11 +279,14 @@ public class SliderControl {
 		// 回弹
 // 用在两头
 		if(s_fSlideValue > 0 && !s_isDraging){
+			if(s_fCurOutStrip <= 0)
+				s_fCurOutStrip = s_fSlideValue;
 			s_fSlideValue -= Time.deltaTime * 5 * s_fCurOutStrip;
 			if(s_fSlideValue <= 0){
 				if(isOutstrip)
 					isActiveTopEvent = false;
 				isOutstrip = false;
+				s_fCurOutStrip = 0;
 				s_fSlideValue = 0;
 				s_fSpeed = 0;
 				s_fNeedCorrect = 0;
@@ -372,7 +382,7 @@ public class SliderControl {
 	}
 	
 	public void SlideToBottom(){
-		s_fSlideValue = -s_fMaxLength;
+		s_fSlideValue = Mathf.Min(0, (iSliderBarType == 1 ? my_rect.width : my_rect.height) - s_fMaxLength);
 	}
 	
 	public void SlideToTop(){
