@@ -452,7 +452,7 @@ public class AttackData
             return;
         }
         firvalue = ComputeEffectValue((int)ef.firFormula, ef.fFirCardinal, ef.fFirVariable, military);
-        secvalue = ComputeEffectValue((int)ef.secFormula, ef.fSecCardinal, ef.fFirVariable, military);
+        secvalue = ComputeEffectValue((int)ef.secFormula, ef.fSecCardinal, ef.fSecVariable, military);
     }
 
     public static float ComputeEffectValue(int formula, float bas, float change, Military militaryData)
