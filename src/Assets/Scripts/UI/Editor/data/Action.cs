@@ -220,6 +220,11 @@ public class Action
 		move_speed = source.move_speed;
 		
 		interrupt = source.interrupt;
+		
+		triger_mode = source.triger_mode;
+		click_valid_time = source.click_valid_time;
+		can_turn = source.can_turn;
+		can_skip = source.can_skip;
 
     	for(int i=0;i<source.vfx.Count;i++){
 			vfx.Add(new VisualEffect(source.vfx[i]));
@@ -316,6 +321,7 @@ public class Emiter
 		origin_rule = souce.origin_rule;
 		emiter_binding = souce.emiter_binding;
 		emiter_offset = souce.emiter_offset;
+		emiter_rot = souce.emiter_rot;
 		emit_dir 	= souce.emit_dir;
 		emit_count 	= souce.emit_count;
 		emit_interval = souce.emit_interval;
@@ -528,6 +534,7 @@ public class Collision
 		
 		max_detecte_count = source.max_detecte_count;
 		detecte_interval = source.detecte_interval;
+		max_collide_count = source.max_collide_count;
 	}
 	
 	public static bool Detect(Transform attacher, Collision collision, CharacterController target){
