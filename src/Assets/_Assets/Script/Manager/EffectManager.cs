@@ -238,6 +238,7 @@ public class EffectManager : MonoBehaviour
                         {
                             for (int i = 0; i < children.Length; i++)
                             {
+                                if (children[i].gameObject == helper.entity) continue;
                                 children[i].startSize *= helper.source.scale * helper.extra_scale;
                                 children[i].startSpeed *= helper.source.scale * helper.extra_scale;
                                 children[i].gravityModifier *= helper.source.scale * helper.extra_scale;
@@ -446,6 +447,12 @@ public class EffectManager : MonoBehaviour
         if (helper_node == null)
         {
             return;
+        }
+
+        if (helper_node.Value.audio_source)
+        {
+            helper_node.Value.audio_source.Stop();
+            GameObject.DestroyImmediate(helper_node.Value.audio_source);
         }
 
         AssetManager.Instance.UnLoadAsset(helper_node.Value.sfx.asset);
