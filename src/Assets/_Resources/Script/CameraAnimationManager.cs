@@ -427,7 +427,7 @@ public class CameraAnimationManager : MonoBehaviour
 				(cameraStep.animation as CameraRoam).rotNode = new List<Quaternion>();
 				for (int i = 0; i < (cameraStep.animation as CameraRoam).posNode.Count; i++)
 				{
-					(cameraStep.animation as CameraRoam).rotNode.Add(Quaternion.LookRotation(eulers[0] - (cameraStep.animation as CameraRoam).posNode[i]));
+					(cameraStep.animation as CameraRoam).rotNode.Add(Quaternion.Euler(eulers[0]));
 				}
 			}
 			(cameraStep.animation as CameraRoam).autoRotation = false;
