@@ -48,7 +48,7 @@ public class CameraCut : CameraAnimationBase
 	{
 		float fAlpha = 1-Mathf.Abs(Mathf.Sin(this.Percent * Mathf.PI*posList.Count));
 
-	    if(bIsStartFade || isEnded)
+	    if((bIsStartFade || isEnded) && stColor != null)
 	    {
 			GUI.color = new Color(1,1,1,fAlpha);
 			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),stColor,ScaleMode.StretchToFill,true);
