@@ -3,6 +3,7 @@ using UnityEngine;
 public class ModelView
 {
 	private static int InstanceCount = 0;
+	private static int NextInstanceID = 0;
 	private int currInstaceID = 0;
 	
 	private ViewMode viewMode = ViewMode.ViewPortMode;
@@ -29,7 +30,8 @@ public class ModelView
 	
 	public ModelView(Rect screenRect,GameObject gameObject,float model_y = 0.5f,float modelDistance = 5.5f, ViewMode viewMode = ViewMode.ViewPortMode)
 	{
-		currInstaceID = InstanceCount++;
+		currInstaceID = NextInstanceID++;
+		InstanceCount++;
 		
 		this.viewMode = viewMode;
 		
@@ -46,7 +48,7 @@ public class ModelView
 		
 		SetScreenRect(screenRect);
 		LoadBackGround();
-		SetModel(gameObject, 0.5f, 5.5f);
+		SetModel(gameObject, model_posY, model_posZ);
 		
 		Control.sceneManager.mainCamera.cullingMask &= ~(1 << (Config.LAYER_MODELUI & 31));
 		
@@ -181,6 +183,8 @@ public class ModelView
 		if(modelObject)
 		{
 			ResetGameObjectLayer();
+			modelObject.transform.position = modelPosition;
+			modelObject.transform.rotation = modelRotation;
 		}
 		
 		model_posY = y;
