@@ -89,7 +89,7 @@ public class DrivingEventState : EventState {
             conveys = new List<Convey>();
             for (int i = 0; i < strs.Length; i++) {
                 string[] s = strs[i].Split(',');
-                if (s != null && s.Length > 0) {
+                if (s != null && s.Length > 0 && s[0].Trim().Length > 0) {
                     Convey c = new Convey();
                     c.iSceneId = int.Parse(s[0]);
                     c.strName = Control.sceneManager.GetSceneName(c.iSceneId);
