@@ -153,6 +153,7 @@ public class CameraFollow : MonoBehaviour
             }
 
             trans.position = position;
+            trans.rotation = rotation;
         }
 
 		Control.cameraAnimationManager.Shacking ();
