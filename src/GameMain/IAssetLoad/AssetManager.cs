@@ -281,6 +281,7 @@ public class AssetManager : MonoBehaviour
                 Animation animation = go.AddComponent<Animation>();
                 foreach (string clip in ACTOR_CLIPS)
                 {
+                    animation.AddClip(new AnimationClip(), clip);
                     animation[clip].wrapMode = WrapMode.Once;
                 }
             }

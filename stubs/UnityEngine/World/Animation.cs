@@ -89,6 +89,8 @@ namespace UnityEngine
             }
         }
 
+        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState(newName, mode);
+
         public bool Play(string animation)
         {
             var played = this[animation];
