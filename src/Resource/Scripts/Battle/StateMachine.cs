@@ -334,7 +334,7 @@ public class StateMachine
         
         if(iIndex > 10)
         {
-            iIndex = iIndex / 10;
+            iIndex = iIndex / 100;
         }
         return ( iIndex & 1) <= 0;
     }
