@@ -16,7 +16,7 @@ public abstract class GameTest : IDisposable
     // The same seed for every test, so that chances (hits, drops, draws) fall the same way each run.
     protected GameTest()
     {
-        UnityEngine.Random.seed = 12345;
+        UnityEngine.Random.seed = 1;
         host = new GameHost(saveDir);
     }
 

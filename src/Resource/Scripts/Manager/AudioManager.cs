@@ -249,7 +249,7 @@ public class AudioManager : MonoBehaviour {
                             if (bgMusicChoose.Count < 1)
                                 bgMusicChoose = new List<MusicItem>(bgMusicList);
                             int i = 0;
-                            if (musicPlayMode == EMUSIC_PLAY_MODE.EMUSIC_PLAY_ODER)
+                            if (musicPlayMode == EMUSIC_PLAY_MODE.EMUSIC_PLAY_RANDOM)
                                 i = UnityEngine.Random.Range(0, bgMusicChoose.Count);
                             currMusic = new MusicItem(bgMusicChoose[i]);
                             bgMusicChoose.RemoveAt(i);
