@@ -141,6 +141,7 @@ public class FollowStatus : BaseStatus
                 state.SetCurrRoundStatus(true);
 
                 state.Idle();
+                return;
             }
 
             fInterval -= Time.deltaTime;

@@ -83,6 +83,7 @@ public class PursueStatus : BaseStatus {
                 isFinish = true;
                 state.SetCurrRoundStatus(true);
                 state.Idle();
+                return;
             }
 
             fInterval -= Time.deltaTime;
