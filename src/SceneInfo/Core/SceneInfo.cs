@@ -274,14 +274,14 @@ public class SceneInfo : MonoBehaviour {
             case SceneLoadMode.Once:
                 if (!is_load_all)
                 {
-                    for (int i = 0; i < original_scene_data.Count; i ++)
-                    {
-                        LoadGameObject(original_scene_data[i], i == original_scene_data.Count - 1);
-                    }
                     loaded_count = 0;
                     need_load_count = original_scene_data.Count;
                     is_done = false;
                     is_load_all = true;
+                    for (int i = 0; i < original_scene_data.Count; i ++)
+                    {
+                        LoadGameObject(original_scene_data[i], i == original_scene_data.Count - 1);
+                    }
                 }
 
                 break;
@@ -358,13 +358,13 @@ public class SceneInfo : MonoBehaviour {
                         neighbor_list.RemoveAll(item => item.is_loaded == true);
 
                         need_load_count = neighbor_list.Count;
+                        is_done = need_load_count <= 0 ? true : false;
 
                         for (int i = 0; i < need_load_count; i++)
                         {
                             LoadGameObject(neighbor_list[i], i == need_load_count - 1);
                         }
 
-                        is_done = need_load_count <= 0 ? true : false;
                         for (int i = 0; i < left_list.Count; i++)
                         {
                             if (left_list[i].is_loaded)
@@ -446,11 +446,11 @@ public class SceneInfo : MonoBehaviour {
                     UnityEngine.Object.DestroyImmediate(old[i].texture);
                 }
 				if(terrain_ref.alpha_map){
-					int texture_count = Mathf.Min(terrain_ref.textures.Count,4);
-					float[,,] alphaMaps = new float[terrain_ref.alpha_map.width, terrain_ref.alpha_map.height, texture_count];
+					int texture_count = terrain_ref.textures.Count;
+					float[,,] alphaMaps = new float[terrain_ref.alpha_map.height, terrain_ref.alpha_map.width, texture_count];
 					for(int j = 0; j < alphaMaps.GetLength(0); j ++){
 						for(int k = 0; k < alphaMaps.GetLength(1); k ++){
-							Color c = terrain_ref.alpha_map.GetPixel(j, k);
+							Color c = terrain_ref.alpha_map.GetPixel(k, j);
 							if(texture_count > 0){
 								alphaMaps[j, k, 0] = c.r;
 							}
@@ -786,7 +786,10 @@ public class SceneInfo : MonoBehaviour {
 
         public override void OnAssetLoadFailed(string error)
         {
-            
+            if (on_load_last_callback != null)
+            {
+                on_load_last_callback(this);
+            }
         }
 
     }
@@ -835,6 +838,19 @@ public class SceneInfo : MonoBehaviour {
         {
             scene_req = new SceneAssetRequest(gameobject_ref, gameobject_ref.audio_refs[i].asset_name);
             AssetManager.Instance.LoadAsset(scene_req, null);
+        }
+
+        if (scene_req == null)
+        {
+            scene_req = new SceneAssetRequest(gameobject_ref, string.Empty);
+            scene_req.MarkLastInGameObject();
+            if (is_current_batch_last)
+            {
+                scene_req.MarkLastInBatch();
+            }
+            gameobject_ref.is_loaded = true;
+            OnGameObjectRefAssetLoaded(scene_req);
+            return;
         }
 
         scene_req.MarkLastInGameObject();
