@@ -40,8 +40,10 @@ public class BehaviorTreeManager
                     {
                         continue;
                     }
-                    interfaceTable.Add(info[0], index++);
-                    paramTable.Add(info[0], int.Parse(info[1]));
+                    int id = index++;
+                    int count = int.Parse(info[1]);
+                    interfaceTable.Add(info[0], id);
+                    paramTable.Add(info[0], count);
                 }
                 catch (Exception e)
                 {
