@@ -199,16 +199,25 @@ public class ForHelpStatus : BaseStatus
 
     private long target;
 
+    private int iMaxNumber;
+    private float fMinDis;
+    private float fMaxDis;
+    private CampType eCamp;
+
     public ForHelpStatus(long enemy, int maxnumber, float mindis, float maxdis,CampType camp)
     {
         type = EStatus.EForhelp;
         target = enemy;
-        FindFriends(maxnumber, mindis, maxdis,camp);
+        iMaxNumber = maxnumber;
+        fMinDis = mindis;
+        fMaxDis = maxdis;
+        eCamp = camp;
     }
 
     public override void Enter(MilitaryState state)
     {
         start = state.GetPosition();
+        FindFriends(iMaxNumber, fMinDis, fMaxDis, eCamp);
 
         if (iNumber > 0)
         {
@@ -309,16 +318,23 @@ public class ForProtestStatus : BaseStatus
     private Vector3 nextGoal;
     private Vector3 start;
 
+    private float fMinDis;
+    private float fMaxDis;
+    private CampType eCamp;
+
     public ForProtestStatus( float mindis, float maxdis, CampType camp)
     {
         type = EStatus.EForProtest;
         target = -1;
-        FindFriend(mindis, maxdis, camp);
+        fMinDis = mindis;
+        fMaxDis = maxdis;
+        eCamp = camp;
     }
 
     public override void Enter(MilitaryState state)
     {
         start = state.GetPosition();
+        FindFriend(fMinDis, fMaxDis, eCamp);
         state.PlayAnimation("paobu2", -1, false, 1);
     }
 
@@ -332,6 +348,11 @@ public class ForProtestStatus : BaseStatus
                 state.SetCurrRoundStatus(true);
                 target = -1;
             }
+        }
+        else
+        {
+            state.Idle();
+            state.SetCurrRoundStatus(true);
         }
     }
 
