@@ -653,8 +653,8 @@ public class MilitaryState : ActorBehaviour, IMonoBehaviour
 				break;
 			case EMiliAttr.ERecHP:
 				result = militaryData.fRecoveryHP;
-				if(isAdd) militaryData.fRecoveryHP += (int)Mathf.Round(value);
-				else militaryData.fRecoveryHP = (int)Mathf.Round(value);
+				if(isAdd) militaryData.fRecoveryHP += value;
+				else militaryData.fRecoveryHP = value;
 				militaryData.fRecoveryHP = Mathf.Max(militaryData.fRecoveryHP, 0);
 				result = militaryData.fRecoveryHP - result;
 				break;
@@ -675,11 +675,11 @@ public class MilitaryState : ActorBehaviour, IMonoBehaviour
 				result = militaryData.fDefense;
 				if(isAdd) 
 				{
-					militaryData.fDefense += (int)Mathf.Round(value);
+					militaryData.fDefense += value;
 				}
 				else 
 				{
-					militaryData.fDefense = (int)Mathf.Round(value);
+					militaryData.fDefense = value;
 				}
 				militaryData.fDefense = Mathf.Max(militaryData.fDefense, 0);
 				result = militaryData.fDefense - result;
@@ -714,11 +714,11 @@ public class MilitaryState : ActorBehaviour, IMonoBehaviour
 				result = militaryData.fCritRatio;
 				if(isAdd)
 				{
-					militaryData.fCritRatio += (int)Mathf.Round(value);
+					militaryData.fCritRatio += value;
 				}
 				else 
 				{
-					militaryData.fCritRatio = (int)Mathf.Round(value);
+					militaryData.fCritRatio = value;
 				}
 				militaryData.fCritRatio = Mathf.Max(militaryData.fCritRatio, 0);
 				result = militaryData.fCritRatio - result;
@@ -1197,7 +1197,7 @@ public class MilitaryState : ActorBehaviour, IMonoBehaviour
 			}
 			else 
 			{
-				rot  = step.goal.y - trans.eulerAngles.y;
+				rot  = Mathf.Repeat(step.goal.y - trans.eulerAngles.y, 360f);
 			}
 			
 			if(rot <= 0)
