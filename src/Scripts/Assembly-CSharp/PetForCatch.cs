@@ -127,7 +127,7 @@ public class PetForCatch : MilitaryState
 			}
 
             // 捉的时候
-            else if (iCatchState == STATE_CATCHING)
+            else if (iCatchState == STATE_CATCHING && currPetForCatch == this)
             {
                 float percentage = (Time.time - startUseTime) / CATCH_TIME;
                 if (percentage >= 1f)
