@@ -19,14 +19,14 @@ public class CommonFont {
 		{
             if (!commonFont)
 			    commonFont = (Font)Resources.Load("Font/Font", typeof(Font));
-			Size50 = (int)(Utils.scaleX * Size50);
-			Size30 = (int)(Utils.scaleX * Size30);
-			Size28 = (int)(Utils.scaleX * Size28);
-			Size26 = (int)(Utils.scaleX * Size26);
-			Size24 = (int)(Utils.scaleX * Size24);
-			Size22 = (int)(Utils.scaleX * Size22);
-			Size20 = (int)(Utils.scaleX * Size20);
-            Size16 = (int)(Utils.scaleX * Size16);
+			Size50 = (int)(Utils.scaleX * 50);
+			Size30 = (int)(Utils.scaleX * 30);
+			Size28 = (int)(Utils.scaleX * 28);
+			Size26 = (int)(Utils.scaleX * 26);
+			Size24 = (int)(Utils.scaleX * 24);
+			Size22 = (int)(Utils.scaleX * 22);
+			Size20 = (int)(Utils.scaleX * 20);
+            Size16 = (int)(Utils.scaleX * 16);
 		}else
 		{
 			commonFont = null;
