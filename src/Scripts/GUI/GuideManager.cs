@@ -204,7 +204,6 @@ public class GuideManager : MonoBehaviour
         {
             if (guideState[guide] > 0)
             {
-                guideState[guide]--;
                 return true;
             }
             else
@@ -568,7 +567,7 @@ public class GuideManager : MonoBehaviour
         {
             currSceneDoGuide.Add(iCurrGuide);
         }
-        else
+        else if (currGuide.saveTime != 100)
         {
             SaveGuide(iCurrGuide, currGuide.iTime);
         }
@@ -719,7 +718,8 @@ public class GuideManager : MonoBehaviour
             if(PetForCatch.currPetForCatch == null)
             {
                 // remove this step directly
-                FinishCurrSubStep(iStroyIndex);
+                FinishCurrSubStep(uiStep.iIndex);
+                return;
             }
             else
             {
@@ -896,8 +896,8 @@ public class GuideManager : MonoBehaviour
         #endregion
         if (hadReachEnd)
         {
-            autoMove = true;
-            FinishCurrSubStep(iStroyIndex); 
+            autoMove = false;
+            FinishCurrSubStep(uiStep.iIndex); 
         }
     }
 
@@ -1174,14 +1174,14 @@ public class GuideManager : MonoBehaviour
                     {
                         if (Time.realtimeSinceStartup - lastClickTime <= 0.3)
                         {
-                            FinishCurrSubStep(iStroyIndex);
+                            FinishCurrSubStep(uiStep.iIndex);
                             return true;
                         }
                         lastClickTime = Time.realtimeSinceStartup;
                     }
                     else
                     {
-                        FinishCurrSubStep(iStroyIndex);
+                        FinishCurrSubStep(uiStep.iIndex);
                         return true;
                     }
                 }
@@ -1243,7 +1243,7 @@ public class GuideManager : MonoBehaviour
                             if (gui != null)//打开界面通知剧情执行管理器，关闭界面通知剧情执行管理器（界面的share层可以）
                                 Control.guiManager.OpenGUI(gui);
                             else
-                                FinishCurrSubStep(iStroyIndex);
+                                FinishCurrSubStep(step.iIndex);
                              break;
                         case GuideType.EMoveUIArea:
                              InitMoveUIStep(step);
@@ -1395,7 +1395,8 @@ public class GuideManager : MonoBehaviour
             if (PetForCatch.currPetForCatch == null)
             {
                 // remove this step directly
-                FinishCurrSubStep(iStroyIndex);
+                FinishCurrSubStep(step.iIndex);
+                return;
             }
             else
             {
@@ -1583,7 +1584,7 @@ public class GuideManager : MonoBehaviour
         {
             foreach (int skill in toGetSkill)
                 Control.playerManager.HandleGetSkill(PlayerManager.CurrControlPlayer.iActorId, skill);
-            FinishCurrSubStep(iStroyIndex);
+            FinishCurrSubStep(step.iIndex);
         }
     }
     private void InitGetPetStep(GuideSubStep step)
@@ -1604,7 +1605,7 @@ public class GuideManager : MonoBehaviour
             }
             catch (System.Exception) { }
         }
-        FinishCurrSubStep(iStroyIndex);
+        FinishCurrSubStep(step.iIndex);
     }
     //4个'挡板'控制输入漏出的区域
     private void InitMarskWindow()
