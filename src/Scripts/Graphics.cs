@@ -351,7 +351,7 @@ public class Graphics
 		Rect rect = guiRes.rects[1];
 		rect.width *= now_value / max_value;		
 		GUI.BeginGroup(rect);
-		GUI.DrawTexture (guiRes.rects[1], guiRes.images[1]);
+		GUI.DrawTexture (new Rect(0f, 0f, guiRes.rects[1].width, guiRes.rects[1].height), guiRes.images[1]);
 		GUI.EndGroup();
 		rect.x = rect.x + rect.width - guiRes.rects[3].width*0.5f;
 		rect.y = guiRes.rects[3].y;
