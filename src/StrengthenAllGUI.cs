@@ -1381,8 +1381,13 @@ public class StrengthenAllGUI : IGUI
                     iSelectedPet = 0;
                     iClickPet = 0;
                     sideWidth = allPetData.Count * wupinSpace;
-                    selectedPet = allPetData[iClickPet];
-                    modelView.SetModel(selectedPet.model, selectedPet.fPos_Y, selectedPet.fPos_Z, 0);
+                    if (allPetData.Count > 0)
+                    {
+                        selectedPet = allPetData[iClickPet];
+                        PetGUI.ModifyLevelUpData(ref selectedPet, true);
+                        modelView.SetModel(selectedPet.model, selectedPet.fPos_Y, selectedPet.fPos_Z, 0);
+                        HardleSelectedPet();
+                    }
                 }
                 else if (iType == 1)
                 {
@@ -1438,6 +1443,7 @@ public class StrengthenAllGUI : IGUI
                     return;
                 }
                 PetGUI.ModifySelfPets(selectedPet.iGuid, selectedPet.iLevel + 1);
+                HardleSelectedPet();
                 Utils.DisplayLevelUpEffect(levelUpEffect.transform, 1f, Config.LAYER_MODELUI);
                 Control.guiManager.OpenGUI(new TipsInfoGUI(1, 1, "升级成功"));
                 // 强化宠物task
@@ -1547,6 +1553,7 @@ public class StrengthenAllGUI : IGUI
             }
             PetGUI.SetHadPet(selectedPet.iGuid, selectedPet.iGetNeedValue, false, true);
             SetHavePetOrder();
+            iClickPet = allPetData.IndexOf(selectedPet);
             iSelectedPet = -1;
             SelectPet();
             if (newPet != null && newPet.Contains(selectedPet))
@@ -1572,6 +1579,7 @@ public class StrengthenAllGUI : IGUI
                     PetGUI.SetHadPet(selectedPet.iGuid, selectedPet.iGetNeedValue, false, true);
                 }
                 SetHavePetOrder();
+                iClickPet = allPetData.IndexOf(selectedPet);
                 iSelectedPet = -1;
                 SelectPet();
             }
@@ -1611,6 +1619,7 @@ public class StrengthenAllGUI : IGUI
                 selectedPet.iPos = 1;
             }
             SetHavePetOrder();
+            iClickPet = allPetData.IndexOf(selectedPet);
             iSelectedPet = -1;
             SelectPet();
             break;
@@ -1626,6 +1635,7 @@ public class StrengthenAllGUI : IGUI
             }
             selectedPet.iPos = -1;
             SetHavePetOrder();
+            iClickPet = allPetData.IndexOf(selectedPet);
             iSelectedPet = -1;
             SelectPet();
             break;

@@ -194,6 +194,7 @@ public class BagTests : GameTest
         RunUntil(() => Drawn("首页") && Drawn("小虎") && Drawn("需花费") && Drawn("1000"));
         host.Press("升级");
         RunUntil(() => Drawn("升级成功") && Drawn("600") && Drawn("Lv.3"));
+        Assert.True(Drawn("生命：400 + <color=#e1e166ff>100</color>") && Drawn("攻击：25 + <color=#e1e166ff>5</color>"));
         host.Press("升级");
         RunUntil(() => Drawn("宠物等级不能超过角色等级!"));
         Assert.Equal(600, PlayerManager.currRecord.iGold);
