@@ -69,7 +69,7 @@ public class BagTests : GameTest
     [Fact]
     public void StrengtheningChargesGoldRaisesTheLevelAndStopsAtTheTopOrWithoutGold()
     {
-        StartInTown(props: Worn, gold: 1400);
+        StartInTown("101,1,0|102,1,0", Worn, 1400);
         OpenBag();
         host.Click(290, 190);
         host.Press("强化");
@@ -83,6 +83,11 @@ public class BagTests : GameTest
         host.Click(285, 650);
         host.Frames(2);
         Assert.True(Drawn("火焰斩 Lv0：火焰伤害并有几率燃烧"));
+        host.Click(120, 250);    // the other role's row
+        host.Frames(2);
+        Assert.False(Drawn("火焰斩 Lv0：火焰伤害并有几率燃烧"));
+        host.Click(120, 150);
+        host.Click(285, 650);
         host.Press("强化");
         RunUntil(() => Drawn("需花费  500"));
         host.Press("强化");

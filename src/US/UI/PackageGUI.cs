@@ -1434,6 +1434,8 @@ public class PackageGUI : IGUI
                     iSelectedEquip = -1;
                     iSelectedProp = -1;
                     iSelectedSkill = -1;
+                    selectedProp = null;
+                    selectedSkill = null;
                     selectPlayer = PlayerManager.CurrPlayers[iClickRole];
                     iSelectRole = iClickRole;
                     this.ModifyModel();
