@@ -301,6 +301,7 @@ public class AIBehaviour : MonoBehaviour
         if (type != 0)
         {
             lpHp = 0;
+            lpMax = 0;
             for (int i = 0; i < PlayerManager.CurrPlayers.Length; i++)
             {
                 if (PlayerManager.CurrPlayers[i].isInBattle)
@@ -622,7 +623,7 @@ public class AIBehaviour : MonoBehaviour
     {
         if (skills.Count <= 0)
             return false;
-        if (!skills.Contains(skill))
+        if (skill > 0 && !skills.Contains(skill))
         {
             if (skill <= this.skills.Count)
             {
@@ -916,7 +917,7 @@ public class AIBehaviour : MonoBehaviour
     }
     public bool ResetCounter()
     {
-        foreach (int index in counterDict.Keys)
+        foreach (int index in new List<int>(counterDict.Keys))
         {
             int count = counterDict[index];
             if (count != -1)
