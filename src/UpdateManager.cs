@@ -553,7 +553,9 @@ public class UpdateManager : MonoBehaviour {
             strUrl = resourceRootDir + sysName + currentSendFileName;
             httpStream = RequestFile(strUrl,start,end);
         }
-		status = STATUS_SEND_FILE;
+		if (fileStream != null) {
+			status = STATUS_SEND_FILE;
+		}
     }
 
 	private void HandlerSendFileData() {
@@ -567,6 +569,9 @@ public class UpdateManager : MonoBehaviour {
         }
         bool isend = len <= 0 ? true : false;
         UpdateFile(fileBuffer, len, isend);
+        if (status == STATUS_COMPLETE) {
+            return;
+        }
 		if (!isend) {
 			status = STATUS_WAIT_DATA;
 		} else {
@@ -621,6 +626,12 @@ public class UpdateManager : MonoBehaviour {
     private void NewFile(string name) {
 		string file = Resource.S_DIR + name;
         Debuger.Log("NewFile----------"+file);
+        if (!Path.GetFullPath(file).StartsWith(Path.GetFullPath(Resource.S_DIR), System.StringComparison.Ordinal)) {
+            fileStream = null;
+            statusCode = STATUSCODE_FILE_ERROR;
+            status = STATUS_COMPLETE;
+            return;
+        }
         if (!System.IO.File.Exists(file)) {
 			System.IO.File.Create(file).Close();
 		} else {
@@ -652,6 +663,8 @@ public class UpdateManager : MonoBehaviour {
                 fileStream.Close();
 				statusCode = STATUSCODE_FILE_ERROR;
                 status = STATUS_COMPLETE;
+                fileStream = null;
+                return;
 			}
 		}
         if (isUpdateClient)
@@ -962,7 +975,7 @@ public class UpdateManager : MonoBehaviour {
         List<int> diffList = new List<int>();
         for (int i = 0; i < localFileInfoList.Length; i++)
         {
-            if (!allFilesDict.ContainsKey(localFileInfoList[i].name))
+            if (!allFilesDict.ContainsKey(localFileInfoList[i].name) && !serverFileListDict.ContainsKey(localFileInfoList[i].name))
             {
                 Debuger.Log("no resource file=" + localFileInfoList[i].name);
                 sendMaxSize += localFileInfoList[i].size;

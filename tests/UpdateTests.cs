@@ -39,6 +39,20 @@ public class UpdateTests : GameTest
         Assert.False(Control.guiManager.IsHaveOpenGUI());
     }
 
+    // An earlier update listed anjian with an older md5, and the file has since gone from the disk.
+    [Fact]
+    public void ALostFileThatChangedIsCountedOnce()
+    {
+        using UpdateServer server = new UpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), updateFolder);
+        Directory.CreateDirectory(Resource.S_DIR + "client");
+        File.WriteAllLines(Resource.S_DIR + "client/fl.dat", new[] { "1", "36", "au/ui/anjian", "0123456789abcdef0123456789abcdef", "36" });
+        AcceptUpdate();
+        Assert.Equal(2, Control.updateManager.GetMaxFileNum());
+        Assert.Equal(68, Control.updateManager.GetMaxSendSize());
+        RunUntil(() => Control.iGameStatus == Control.STATUS_LOGIN);
+        Assert.Equal("2", PlayerPrefs.GetString("resourceVer"));
+    }
+
     [Fact]
     public void MissingFileGivesTheErrorBox()
     {
