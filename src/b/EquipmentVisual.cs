@@ -22,6 +22,7 @@ public class EquipmentVisual {
         ev.strBones = visual.strBones;
         ev.effect = visual.effect;
         ev.fEffectPro = visual.fEffectPro;
+        ev.fSize = visual.fSize;
         
         return ev;
     }
