@@ -150,6 +150,7 @@ public class StoreTests : GameTest
     }
 
     // Past the guaranteed draws (ti_luckyStore ivalue) a prize is drawn by its afterWeight: 40, 30, 20, 10.
+    // Before them by its befordWeight, 40, 30, -, 20: 铁剑 (type 1) only comes from its guarantee.
     [Fact]
     public void PrizesAfterTheGuaranteesFollowTheWeights()
     {
@@ -159,6 +160,9 @@ public class StoreTests : GameTest
         LuckyStoreGUI lucky = new LuckyStoreGUI();
         for (int i = 0; i < 4000; i++) count[lucky.CalWeight(false)]++;
         Assert.Equal(new[] { 40, 30, 20, 10 }, count.Select(c => (int)Math.Round(c / 40.0 / 5) * 5));
+        int[] before = new int[4];
+        for (int i = 0; i < 4000; i++) before[lucky.CalWeight()]++;
+        Assert.Equal(new[] { 40, 30, 0, 20 }, before.Select(c => (int)Math.Round(c * 90 / 4000.0 / 5) * 5));
     }
 
     void OpenSettings() => Click(1036, 46, () => Drawn("兑换"));   // HUD 兑换码

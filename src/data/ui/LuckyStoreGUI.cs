@@ -493,7 +493,10 @@ public class LuckyStoreGUI:IGUI
         {
             if (isBefore)
             {
-                random -= data[i].befordWeight;
+                if (data[i].type == 0)
+                {
+                    random -= data[i].befordWeight;
+                }
             }
             else
             {
@@ -529,7 +532,7 @@ public class LuckyStoreGUI:IGUI
 			Resource.FreeIcon(pay2.strIcon);
 			pay2 = null;
 		}
-        foreach (LuckyData da in data)
+        foreach (LuckyData da in data ?? new List<LuckyData>())
         {
             if (da.iMore == LuckyType.Pet)
             {
