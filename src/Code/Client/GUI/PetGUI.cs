@@ -1582,6 +1582,7 @@ public class PetGUI : IGUI
 			//出战处理
 			selectedPet.iPos = 1;
 
+			iClickPet = allPet.IndexOf(selectedPet);
 			iSelectedPet = -1;
 			ClickPet(); // 调整选择英雄
 			break;
@@ -1601,6 +1602,7 @@ public class PetGUI : IGUI
 			//修改状态
 			selectedPet.iPos = -1;
 
+			iClickPet = allPet.IndexOf(selectedPet);
 			iSelectedPet = -1;
 			ClickPet(); // 调整选择英雄
 			break;
@@ -1624,6 +1626,7 @@ public class PetGUI : IGUI
 			}
 			SetHadPet(selectedPet.iGuid, selectedPet.iGetNeedValue, false);
 			SetHavePetOrder();
+			iClickPet = allPet.IndexOf(selectedPet);
 			iSelectedPet = -1;
 			ClickPet();
 			if (GetNewPet != null && GetNewPet.Contains(selectedPet))
@@ -1648,6 +1651,7 @@ public class PetGUI : IGUI
 				SetHadPet(selectedPet.iGuid, selectedPet.iGetNeedValue, false);
 			}
 			SetHavePetOrder();
+			iClickPet = allPet.IndexOf(selectedPet);
 			iSelectedPet = -1;
 			ClickPet();
 			break;
