@@ -1,4 +1,4 @@
-// The bag, selling, strengthening, the role show, the power advice and the strengthen screen (JOBS.md 13-18, 37).
+// The bag, selling, strengthening, the role show, the power advice and the strengthen screen (jobs 13-18, 37).
 using System;
 using System.Linq;
 using UnityEngine;

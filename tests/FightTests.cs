@@ -1,4 +1,4 @@
-// The fight (JOBS.md 24-28, 31, 33, 34): moving, attacks and skills, buffs and potions, monster and pet AI,
+// The fight (jobs 24-28, 31, 33, 34): moving, attacks and skills, buffs and potions, monster and pet AI,
 // drops, death and revival, switching roles and levelling up, in stage 2101 entered from the town.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The framework (JOBS.md 2, 7, 8, 9): installing the packaged data, stamina over time, the window stack and
+// The framework (jobs 2, 7, 8, 9): installing the packaged data, stamina over time, the window stack and
 // its dialogs, music and sounds.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Pets (JOBS.md 35, 36): managing pets in PetGUI, catching the pet a boss drops, and the rules they rest on.
+// Pets (jobs 35, 36): managing pets in PetGUI, catching the pet a boss drops, and the rules they rest on.
 // The arena (job 41) cannot be reached: nothing in the game opens AthleticsMainGUI.
 using System.Linq;
 using UnityEngine;

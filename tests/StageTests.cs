@@ -1,4 +1,4 @@
-// Stages (JOBS.md 22, 23, 29, 30, 32): the stage map, entering a stage, scene events and partitions, the
+// Stages (jobs 22, 23, 29, 30, 32): the stage map, entering a stage, scene events and partitions, the
 // stage award and the turn-card, the pause screen, and the rules they rest on.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The start (JOBS.md 1, 4, 5, 6): boot to the login screen, a new game, continuing a saved game, saving and
+// The start (jobs 1, 4, 5, 6): boot to the login screen, a new game, continuing a saved game, saving and
 // quitting, and the rules they rest on.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The town's shop, gift bags, lucky draw, redeem codes, settings and notices (JOBS.md 10, 11, 12, 19, 20, 21).
+// The town's shop, gift bags, lucky draw, redeem codes, settings and notices (jobs 10, 11, 12, 19, 20, 21).
 using System;
 using System.IO;
 using System.Linq;
