@@ -31,7 +31,7 @@ public class Military : BaseObject {
     public float fVisualScale = 1.0f;
 
     //游戏属性
-    public float fBaseAlbertRange;                       //警觉范围
+    public float fBaseAlertRange;                       //警觉范围
     public float fBaseChaseSpeed;                        //追击速度
     public float fBaseChaseRadius;                       //追踪半径
 
@@ -55,7 +55,7 @@ public class Military : BaseObject {
     public float fSkMaxHurtRange;                            //技能毫动最大值
     public float fAttackRange;                               //攻击距离
     public int iMechanic;                                    //机制
-    public float fAlbertRange;                               //警觉范围
+    public float fAlertRange;                               //警觉范围
     public float fChaseSpeed;                                //追击速度
     public float fChaseRadius;                               //追踪半径
 

@@ -20,7 +20,7 @@ public class Monster : Military {
         fBaseMaxHurtRange = state.fMaxHurtRange;
         fBaseAttackRange = state.fAttRange;
         fBaseAttackInterval = state.fAttInterval;
-        fBaseAlbertRange = state.fAlert;
+        fBaseAlertRange = state.fAlert;
         fBaseChaseSpeed = state.chaseSpeed;
         fBaseChaseRadius = state.chaseRadius;
         iCurrHP = state.iCurrHp;
@@ -69,7 +69,7 @@ public class Monster : Military {
         fMaxHurtRange = fBaseMaxHurtRange;
         fAttackRange = fBaseAttackRange;
         fAttackInterval = fBaseAttackInterval;
-        fAlbertRange = fBaseAlbertRange;
+        fAlertRange = fBaseAlertRange;
         fChaseSpeed = fBaseChaseSpeed;
         fChaseRadius = fBaseChaseRadius;
     }

@@ -170,7 +170,7 @@ public class PlayerLevelData
     public float fBaseSkMaxHurtRange;
     public float fBaseAttackInterval;
     public float fBaseAttackRange = 3f;
-    public float fBaseAlbertRange = 6f;
+    public float fBaseAlertRange = 6f;
     public float fBaseChaseSpeed;
     public float fBaseChaseRadius = 250f;   //追踪范围
     public int iUpdateExperience;

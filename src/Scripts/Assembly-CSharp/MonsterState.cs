@@ -115,7 +115,7 @@ public class MonsterState : MilitaryState
 
         if (militaryData.iSmallType != 4)
         {
-            if (fDistWithLocalPlayer <= militaryData.fAlbertRange)
+            if (fDistWithLocalPlayer <= militaryData.fAlertRange)
             {
                 PlayerManager.CurrControlPlayerState.TriggerAlert(militaryData.iActorId, militaryData.iSmallType == 3, true);
             }

@@ -682,7 +682,7 @@ public class AIBehaviour : MonoBehaviour
         Debuger.Log(" -----------  for help");
         if (militaryState.CanMechanicMove)
         {
-            stateMachine.ChangeState(new ForHelpStatus(lTarget, number, militaryData.fAlbertRange, militaryData.fChaseRadius, militaryState.Camp));
+            stateMachine.ChangeState(new ForHelpStatus(lTarget, number, militaryData.fAlertRange, militaryData.fChaseRadius, militaryState.Camp));
             return true;
         }
         return false;
@@ -692,7 +692,7 @@ public class AIBehaviour : MonoBehaviour
     {
         if (militaryState.CanMechanicMove)
         {
-            stateMachine.ChangeState(new ForProtestStatus(militaryData.fAlbertRange, militaryData.fChaseRadius, militaryState.Camp));
+            stateMachine.ChangeState(new ForProtestStatus(militaryData.fAlertRange, militaryData.fChaseRadius, militaryState.Camp));
             return true;
         }
         return false;
@@ -838,7 +838,7 @@ public class AIBehaviour : MonoBehaviour
             return false;
         float length = dis * dis;
         if (dis <= 0f)
-            length = militaryData.fAlbertRange * militaryData.fAlbertRange;
+            length = militaryData.fAlertRange * militaryData.fAlertRange;
         long cur = -1001L;
         Vector3 pos = trans.position;
         //玩家搜寻敌人重置起始点
