@@ -169,12 +169,12 @@ public class StoreGUI : IGUI
             string[] one = str.Split('|');
             for (int j = 0; j < one.Length; j++)
             {
-                string[] asd = one[j].Split(',');
-                for (int i = 0; i < asd.Length - 1; ++i)
+                string[] pair = one[j].Split(',');
+                for (int i = 0; i < pair.Length - 1; ++i)
                 {
                     try
                     {
-                        dic.Add(int.Parse(asd[0]), int.Parse(asd[1]));
+                        dic.Add(int.Parse(pair[0]), int.Parse(pair[1]));
                     }
                     catch (Exception ex)
                     {
