@@ -87,7 +87,7 @@ public class FightGUI : MonoBehaviour
     Vector2 currScale;
     public float fSpeed = 0.25f;
     public float fMinScale = 0.8f;
-    bool isFalse;
+    bool isShrinking;
     public static bool isShowSuceess;
     #endregion
     public FightGUI()
@@ -299,7 +299,7 @@ public class FightGUI : MonoBehaviour
             if (!Control.guiManager.IsHaveOpenGUI())
             {
                 #region 福利
-                if (currScale.x >= fMinScale && isFalse)
+                if (currScale.x >= fMinScale && isShrinking)
                 {
                     currScale.x -= Time.deltaTime * fSpeed;
                     currScale.y -= Time.deltaTime * fSpeed;
@@ -308,10 +308,10 @@ public class FightGUI : MonoBehaviour
                 {
                     currScale.x += Time.deltaTime * fSpeed;
                     currScale.y += Time.deltaTime * fSpeed;
-                    isFalse = false;
+                    isShrinking = false;
                     if (currScale.x >= 1f)
                     {
-                        isFalse = true;
+                        isShrinking = true;
                     }
 
                 }
