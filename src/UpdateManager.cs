@@ -684,7 +684,7 @@ public class UpdateManager : MonoBehaviour {
 			fileStream.Flush();
             fileStream.Close();
             fileStream = null;
-            bool isome = false;
+            bool isMd5Different = false;
             if (isUpdateClient)
             {
                 try
@@ -693,7 +693,7 @@ public class UpdateManager : MonoBehaviour {
                     Debug.Log("md5=" + md5);
                     if (md5 != null)
                     {
-                        isome = filemd5.Equals(md5) ? false : true;
+                        isMd5Different = filemd5.Equals(md5) ? false : true;
                     }
                 }
                 catch (System.Exception)
@@ -701,7 +701,7 @@ public class UpdateManager : MonoBehaviour {
 
                 }
             }
-            if (serverFileInfoList[currectFileIndex].size != currentFileSeek || isome)
+            if (serverFileInfoList[currectFileIndex].size != currentFileSeek || isMd5Different)
             {
                 isNeedRestartSendFile = true;
                 currentSendSize -= currentFileSeek;
@@ -934,9 +934,9 @@ public class UpdateManager : MonoBehaviour {
 				string file_name = lines[i];
 				string file_md5 = lines[i+1];
 				int file_size = int.Parse(lines[i+2]);
-                int flbx = (i - index) / 3;
-				localFileInfoList[flbx] = NewFileListInfo(file_name,file_md5,file_size);
-                localFileListDict.Add(file_name, localFileInfoList[flbx]);
+                int fileIndex = (i - index) / 3;
+				localFileInfoList[fileIndex] = NewFileListInfo(file_name,file_md5,file_size);
+                localFileListDict.Add(file_name, localFileInfoList[fileIndex]);
             }
             Debuger.Log("build localFileInfoList complete!");
         } else {
