@@ -219,19 +219,19 @@ public class MainIntoGUI : IGUI
 
 
     //得到当前的关卡状态
-    public void CalCurCrossing(bool isTrue = false, int cross = 0)
+    public void CalCurCrossing(bool keepCross = false, int cross = 0)
     {
         int chapterIndex = 0;
         int crossIndex = 0;
         foreach (var chaps in allChapters)
         {
-            if (!isTrue)
+            if (!keepCross)
             {
                 curChapter = chaps;
             }
             foreach (var cross_ in allCrossings[chaps.iChapterID])
             {
-                if (isTrue)
+                if (keepCross)
                 {
                     if (cross == cross_.iCroID)
                     {
@@ -242,7 +242,7 @@ public class MainIntoGUI : IGUI
                 if (cross_.iState == 0)
                 {
                     curIndex = remberIndex = chapterIndex;
-                    if (!isTrue)
+                    if (!keepCross)
                     {
                         curCross = crossIndex;
                     }
