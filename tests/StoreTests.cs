@@ -167,12 +167,12 @@ public class StoreTests : GameTest
 
     void OpenSettings() => Click(1036, 46, () => Drawn("兑换"));   // HUD 兑换码
 
-    void Redeem(string code, Func<bool> then)
+    void Redeem(string code, Func<bool> then, string submit = "click 850 265")
     {
         host.Click(600, 265);
         EngineLoop.TypeText(code);
         host.Frames(1);
-        host.Click(850, 265);
+        host.Execute(submit, TextWriter.Null);
         RunUntil(() => { System.Threading.Thread.Sleep(2); return then(); });
     }
 
@@ -182,10 +182,7 @@ public class StoreTests : GameTest
         using WebService service = StartWebService();
         StartInTown(gold: 777);
         OpenSettings();
-        host.Click(600, 265);
-        EngineLoop.TypeText("XINSHOU888");
-        host.Execute("key Return", TextWriter.Null);   // Enter submits like 兑换
-        RunUntil(() => { System.Threading.Thread.Sleep(2); return Gold == 1777 && !Drawn("服务器通信中.."); });
+        Redeem("XINSHOU888", () => Gold == 1777 && !Drawn("服务器通信中.."), "key Return");   // Enter submits like 兑换
         Assert.False(DrawnLike("新版本上线"));
         Assert.Equal(5, PropsManager.HP_BUFF.iCurStack);
         bool music = Config.GetIsMusic(), sound = Config.GetIsSoundEffect();
