@@ -214,6 +214,10 @@ public class PlayerManager
 
         for (int i = 0; i < allPlayers.Length; i++)
         {
+            if (allPlayers[i].iActorId != actor)
+            {
+                continue;
+            }
             allPlayers[i].Level += iLevel;
             PlayerLevelUp(ref allPlayers[i],true);
 

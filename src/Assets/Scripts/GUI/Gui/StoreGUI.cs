@@ -796,7 +796,7 @@ public class StoreGUI : IGUI
                                 EStoreValueType eType = (EStoreValueType)(int.Parse(gg[0]));
                                 if (eType == EStoreValueType.RoleLevel)
                                 {
-                                    Control.playerManager.ModifyLevel(1, int.Parse(gg[1]));
+                                    Control.playerManager.ModifyLevel(PlayerManager.CurrControlPlayer.iActorId, int.Parse(gg[1]));
                                 }
                                 else if (eType == EStoreValueType.SkillCooling)
                                 {
