@@ -7,7 +7,7 @@ using UnityEngine;
 public class UpdateManager : MonoBehaviour {
 
 	private static int MAX_BYTE = 65536;
-    public static string DOWNLOAD_URL = "http://res.example/downloads/clients/";
+    public static string DOWNLOAD_URL = "https://res.example/downloads/clients/";
 
 	public static int STATUSCODE_NULL = 0;//初始化状态
 
