@@ -1089,6 +1089,8 @@ public class UpdateManager : MonoBehaviour {
         {
             HttpWebRequest httpQuest = (HttpWebRequest)WebRequest.Create(strUrl);
             httpQuest.Method = "GET";
+            httpQuest.Timeout = 8000;//与Update中检测的8秒一致，主线程不会一直等待
+            httpQuest.ReadWriteTimeout = 8000;
             if (start > 0)
             {
                 httpQuest.AddRange(start);

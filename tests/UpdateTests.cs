@@ -1,6 +1,7 @@
 // Job 3: the update check and download against the update-server stand-in; the quit log to the web service.
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using Servers;
 using UnityEngine;
@@ -68,6 +69,25 @@ public class UpdateTests : GameTest
         RunUntil(() => Drawn("更新失败，请检测网络连接是否正常！"));
         Assert.Equal("", PlayerPrefs.GetString("resourceVer"));
         Assert.NotEqual(Control.STATUS_LOGIN, Control.iGameStatus);
+    }
+
+    // Holds the request for anjian 12 s, past the game's 8 s wait.
+    class StallingUpdateServer(string url, string folder) : UpdateServer(url, folder)
+    {
+        protected override void Answer(HttpListenerRequest request, HttpListenerResponse response)
+        {
+            if (request.Url.AbsolutePath.EndsWith("anjian")) Thread.Sleep(12000);
+            base.Answer(request, response);
+        }
+    }
+
+    [Fact]
+    public void AStalledDownloadGivesTheErrorBoxAfterTheWait()
+    {
+        using UpdateServer server = new StallingUpdateServer(GameHost.ConfigValue("DOWNLOAD_URL"), updateFolder);
+        AcceptUpdate();
+        RunUntil(() => Drawn("更新失败，请检测网络连接是否正常！"));
+        Assert.Equal("", PlayerPrefs.GetString("resourceVer"));
     }
 }
 
